@@ -286,11 +286,11 @@ namespace RalneLio
 		    if ((IEEEi & 2147483648) != 0)
 		    {
 			    // A negative power of two is stored as a mantissa of 0 with its exponent lowered
-			    // by one. Other negative mantissas are bit-inverted.
+			    // by one. Other negative mantissas are negated (two's complement), as TMS2IEEE reads them.
 			    if (m == 0) e--;
 			    else if (0x400000 != m) // if (0x400000 == m) ERROR - invalid number
 			    {
-				    m ^= 0x7FFFFF;
+				    m = -m;
 				    m = m & 0x7FFFFF;
 			    }
 			    TMSi |= 0x800000;

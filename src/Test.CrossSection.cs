@@ -136,7 +136,7 @@ namespace RalneLio
         {
             if (TypeCrossSection == CrossSections.Rectangle) crossSection = A.SIValue * B.SIValue;
             else if (TypeCrossSection == CrossSections.Round) crossSection = Math.PI * Math.Pow(A.SIValue, 2) / 4;
-            else if (TypeCrossSection == CrossSections.Tube) crossSection = Math.PI * Math.Pow((A.SIValue - B.SIValue), 2) / 4;
+            else if (TypeCrossSection == CrossSections.Tube) crossSection = Math.PI * (Math.Pow(A.SIValue, 2) - Math.Pow(B.SIValue, 2)) / 4;
             else crossSection = 0;
         }
 
