@@ -68,7 +68,7 @@ namespace RalneLio
                     case DialogResult.Yes:
                         // A failed or aborted save keeps the window open so unsaved changes are
                         // not lost.
-                        if (!((MDIParent)MdiParent).Save(Document, false))
+                        if (!(Document is DocumentStats ? ((MDIParent)MdiParent).SaveStats(Document, false) : ((MDIParent)MdiParent).Save(Document, false)))
                             e.Cancel = true;
                         break;
                     case DialogResult.No:

@@ -1403,6 +1403,7 @@ namespace RalneLio
 			this.saveToolStripButton.Name = "saveToolStripButton";
 			this.saveToolStripButton.Size = new System.Drawing.Size(23, 22);
 			this.saveToolStripButton.Text = "Zapisz";
+			this.saveToolStripButton.Click += new System.EventHandler(this.Save);
 			// toolStripSeparator1
 			this.toolStripSeparator1.Name = "toolStripSeparator1";
 			this.toolStripSeparator1.Size = new System.Drawing.Size(6, 25);
@@ -2084,7 +2085,7 @@ namespace RalneLio
 					Console.WriteLine("{0}", ip);
 					try
 					{
-						_socket.Connect("192.168.0.20", 5001);
+						_socket.Connect(Environment.GetEnvironmentVariable("TMS_ADDRESS") ?? "192.168.0.20", 5001);
 						Console.WriteLine("{0}:{1} Socket jest połączony!",
 							((IPEndPoint)_socket.LocalEndPoint).Address,
 							((IPEndPoint)_socket.LocalEndPoint).Port);
