@@ -44,7 +44,7 @@ namespace RalneLio
 		/// </summary>
 		public static string TruncatePath(string path, int length)
 		{
-			StringBuilder sb = new StringBuilder();
+			StringBuilder sb = new StringBuilder(length);
 			PathCompactPathEx(sb, path, length, 0);
 			return sb.ToString();
 		}
