@@ -37,7 +37,7 @@ namespace RalneLio
 		private WaitForRespondes _waitForResponde = WaitForRespondes.NOTHING;
 		private SendCommand _lastSend = null;
 		private ReceiveCommand _lastReceive = null;
-		private List<SendCommand> _sendCommandQueue = new List<SendCommand>();
+		private SynchronizedCollection<SendCommand> _sendCommandQueue = new SynchronizedCollection<SendCommand>();
 		private TestFases _testFase = TestFases.NONE;
 		private object _testFaseLock = new object();
 		private TestSpecialFases _testSpecialFase = TestSpecialFases.NONE;
@@ -1635,7 +1635,7 @@ namespace RalneLio
         private ToolStripMenuItem ToolStripMenuItem_OpenStats;
         private ToolStripButton openStasToolStripButton;
 
-		public List<SendCommand> SendCommandQueue
+		public SynchronizedCollection<SendCommand> SendCommandQueue
 		{
 			get
 			{
