@@ -72,9 +72,11 @@ namespace RalneLio
 
         /// <summary>
         /// avg is the measured force in kN, as the machine computes it with the current A and B.
+        /// While zeroing, the force shown when "Zeruj" was pressed is kept for DoingTara.
         /// </summary>
         public void SetAvg(double avg)
         {
+            if (DoTara) return;
             _lastAvg = avg;
             taraButton.Enabled = true;
             Message = string.Format("Mierzona siła: {0:F3} [kN]", avg);

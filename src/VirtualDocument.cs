@@ -145,12 +145,12 @@ namespace RalneLio
 		/// <param name="size">Size of the array</param>
 		public override void AddTableForce(double[] t, int size)
 		{
-			// Averages the whole array, not the first size elements. Example: {2, 4, 6} gives 4.
+			// Averages the first size elements: the last block of a test is only partly filled.
 			double sum = 0;
-			foreach (double a in t)
-				sum += a;
-			// An empty array divides 0 by 0 and yields NaN, which is passed on to the dialog.
-			sum /= (double)t.Length; // arythmethic average
+			for (int i = 0; i < size; i++)
+				sum += t[i];
+			// An empty block divides 0 by 0 and yields NaN, which is passed on to the dialog.
+			sum /= (double)size; // arythmethic average
 
 			// The force average is the only test data this document uses; time, position,
 			// extension and stress samples are ignored.
