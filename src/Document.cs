@@ -99,8 +99,8 @@ namespace RalneLio
             this.tableExtens.Clear();
             this.tableStress.Clear();
             this.CalculateParam.InitCalculate();
-            // Views drop their result trees before the base class clears the document.
-            foreach (Child ch in this.listChild ) ch.ClearTreeRezult();
+            // Views drop their result trees and curves before the base class clears the document.
+            foreach (Child ch in this.listChild ) { ch.ClearTreeRezult(); ch.ClearData(); }
             this.IsAfterStartTest = false;
 			base.Clear();
 		}
@@ -147,6 +147,7 @@ namespace RalneLio
 
         public void RefreshParamsAndRezult() {
             this.CalculateParam.FillTreeParametr(this.TablePosition, this.TableForce);
+            this.IsSaved = false;
             foreach (Child ch in this.listChild) {
                 // SetL0 tests have no cross-section parameters to refresh.
                 if (ch.UserDocument.UserTestParam.TypeTestParam.TypeOfTest != Tests.SetL0) ch.RefreshTestParam("CrossSectionParam");
