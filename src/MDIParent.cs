@@ -564,7 +564,7 @@ namespace RalneLio
 
 		private void StartTest_ToolsMenu_Click(object sender, EventArgs e)
 		{
-			Child childForm = (Child)ActiveMdiChild;
+			Child childForm = ActiveMdiChild as Child;
 			if (childForm == null || !stateForm.IsConnected || stateForm.IsTestPending) return;
 			if (stateForm.OwnerDocument != null) return;
 			CommandDef.ForceSensor retFs = GetForceSensor();
