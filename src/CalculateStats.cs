@@ -71,9 +71,9 @@ namespace RalneLio
                 foreach (Document dd in docs.Values)
                 {
                     currDoc = dd;
-                    // The stored time is multiplied by dTime, so a Time of 1500 with a dTime of
+                    // The stored time is multiplied by dTime, so a RealTime of 1500 with a dTime of
                     // 0.01 gives 15 s.
-                    firstData.Add(currDoc.CharacteristicPoint.Time * currDoc.CalculateParam.dTime);
+                    firstData.Add(currDoc.CharacteristicPoint.RealTime * currDoc.CalculateParam.dTime);
                     firstPath.Add(Path.GetFileName(currDoc.FilePath));
                 }
                 //Czas
@@ -188,7 +188,7 @@ namespace RalneLio
                             firstPath.Add(Path.GetFileName(currDoc.FilePath));
                         }
                     }
-                    InsertNodeStatistic(firstData, firstPath, statBreak, "Praca zniszczenia Wbreak =", "Break_WS", "F3", "[N/mm]");
+                    InsertNodeStatistic(firstData, firstPath, statBreak, "Przeliczona praca zniszczenia Wbreak/S =", "Break_WS", "F3", "[N/mm]");
 
                     firstData.Clear();
                     firstPath.Clear();
