@@ -618,7 +618,7 @@ namespace RalneLio
         public void AcceptAndEnd()
         {
             CommandDef.SetForce_A(_virtualdocument.UserTestParam.ForceSensor, _A);
-            CommandDef.SetForce_B(_virtualdocument.UserTestParam.ForceSensor, (int)(_B + 0.5));
+            CommandDef.SetForce_B(_virtualdocument.UserTestParam.ForceSensor, (int)Math.Round(_B));
             _virtualdocument.Parent.SetCoeff();
             _close = true;
             Close();
