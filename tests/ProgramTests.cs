@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using RalneLio;
 using Xunit;
+using ZedGraph;
 
 namespace RalneLioTests
 {
@@ -46,13 +47,17 @@ namespace RalneLioTests
         /// CalculatePerSample (MainTest) and one block of each table (ChangeTable*). Forces are
         /// scaled by k: rest, a rise to 5k kN at sample 159, then the break.
         /// </summary>
-        static Document Sampled(double k)
+        static Document Sampled(double k, Document doc = null)
         {
-            Document doc = new Document();
-            TestParams tp = new TestParams();
-            tp.TypeTestParam.TypeOfTest = Tests.Stretch;
-            tp.TestGeneralParam.Validate();
-            doc.UserTestParam = tp;
+            if (doc == null)
+            {
+                doc = new Document();
+                TestParams param = new TestParams();
+                param.TypeTestParam.TypeOfTest = Tests.Stretch;
+                param.TestGeneralParam.Validate();
+                doc.UserTestParam = param;
+            }
+            TestParams tp = doc.UserTestParam;
             doc.StartTest();
             const int n = 163;
             double[] p = new double[n], f = new double[n], e = new double[n], s = new double[n], t = new double[n];
@@ -228,6 +233,35 @@ namespace RalneLioTests
                 Assert.EndsWith(string.Format("{0:0.00} [mm²]", 100.0), parameters.Nodes["CrossSectionParam"].Nodes["CrossSectionParam_CrossSectionField"].Text);
                 Assert.Equal(string.Format("{0:0.000} [kN]", 5.0), GridValue(child, "Maksymalna siła Fmax ="));
                 Assert.Equal("PC", GridValue(child, "Przyczyna zakończenia "));
+            }
+        }
+
+        [Fact]
+        public void ClearedWindowDrawsOnlyTheNextTest()
+        {
+            Document doc = Tested(1);
+            using (Child child = new Child(doc))
+            {
+                doc.Clear(); // Wyczyść dane
+                Sampled(2, doc);
+                CurveItem curve = Find<ZedGraphControl>(child, "zedGraphControl").GraphPane.CurveList[0];
+                Assert.Equal(doc.TableForce, Enumerable.Range(0, curve.Points.Count).Select(i => curve.Points[i].Y));
+            }
+        }
+
+        [Fact]
+        public void StatisticsListRealTimeOfEachTest()
+        {
+            Document a = Tested(1), b = Tested(1.5);
+            double tra = a.CharacteristicPoint.RealTime * a.CalculateParam.dTime, trb = b.CharacteristicPoint.RealTime * b.CalculateParam.dTime;
+            Assert.NotEqual(a.CharacteristicPoint.Time, a.CharacteristicPoint.RealTime); // T counts the rest before the load
+            a.FilePath = "a.ttest";
+            b.FilePath = "b.ttest";
+            using (ChildStats child = new ChildStats())
+            {
+                child.UserDocument.AddToDocumentList(a);
+                child.UserDocument.AddToDocumentList(b);
+                Assert.StartsWith(string.Format("{0:F3} ± ", (tra + trb) / 2), GridValue(child, "Czas trwania właściwego testu Tr ="));
             }
         }
 
