@@ -505,15 +505,15 @@ namespace RalneLio
 
         /// <summary>
         /// Stores the most recent SetAvg reading as point 1, together with the reference typed by
-        /// the operator. _nDefPoints stops at 2.
+        /// the operator. _nDefPoints holds one bit for each point defined: 1 for point 1, 2 for
+        /// point 2.
         /// </summary>
         private void defPkt1Button_Click(object sender, EventArgs e)
         {
             _p1Measure = _lastAvg;
             P1MeasureConv = _lastAvgConv;
             P1Ref = UserValue;
-            if (_nDefPoints < 2)
-                _nDefPoints++;
+            _nDefPoints |= 1;
             CheckAndCalculate();
         }
 
@@ -522,13 +522,12 @@ namespace RalneLio
             _p2Measure = _lastAvg;
             P2MeasureConv = _lastAvgConv;
             P2Ref = UserValue;
-            if (_nDefPoints < 2)
-                _nDefPoints++;
+            _nDefPoints |= 2;
             CheckAndCalculate();
         }
 
         /// <summary>
-        /// Runs after every point capture. It needs two captures, and it refuses points whose
+        /// Runs after every point capture. It needs both points, and it refuses points whose
         /// reference values are closer than a tenth of the sensor maximum or whose readings are
         /// less than 200 units apart. This keeps the divisors below away from zero.
         /// </summary>
@@ -536,7 +535,7 @@ namespace RalneLio
         {
             errorProvider.Clear();
 
-            if (_nDefPoints < 2)
+            if (_nDefPoints != 3)
                 return;
 
             bool needCalc = true;
@@ -584,7 +583,7 @@ namespace RalneLio
 
         /// <summary>
         /// Applies the coefficients only to this dialog, so SetAvg shows the corrected force.
-        /// Resetting the counter means another calculation needs two new captures. Nothing is
+        /// Resetting the point bits means another calculation needs both points anew. Nothing is
         /// stored until AcceptAndEnd.
         /// </summary>
         private void calibButton_Click(object sender, EventArgs e)

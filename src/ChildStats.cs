@@ -313,6 +313,7 @@ namespace RalneLio
                 ms.Seek(0, SeekOrigin.Begin);
                 ms.Read(ByteImage, 0, (int) ms.Length);
             }
+            Image.Dispose();
 
             return Convert.ToBase64String(ByteImage);
         }
@@ -326,7 +327,10 @@ namespace RalneLio
 
             object nearestObject;
             int index;
-            if (pane.FindNearestObject(mousePt, this.CreateGraphics(), out nearestObject, out index))
+            bool found;
+            using (Graphics g = this.CreateGraphics())
+                found = pane.FindNearestObject(mousePt, g, out nearestObject, out index);
+            if (found)
             {
                 if (nearestObject.GetType().Name == "XAxis")
                 {
@@ -852,6 +856,7 @@ namespace RalneLio
             try
             {
                 BinaryFormatter deserializerBinFormatter = new BinaryFormatter();
+                deserializerBinFormatter.Binder = new DocumentBinder();
 
                 Document doc = (Document) deserializerBinFormatter.Deserialize(readerFileStream);
                 doc.FilePath = path;

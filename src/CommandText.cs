@@ -166,7 +166,6 @@ namespace RalneLio
                 this.CoeffB = BitConverter.ToSingle(buff, 9);
 
                 // This writes into the static A/B tables shared by all later force conversions.
-                // The FSYM entries are left unchanged, because the setters have no FSYM case.
                 CommandDef.SetForce_A(ForceSensor, this.CoeffA);
                 // B is truncated toward zero by the int cast. For example, 9.7 is stored as 9.
                 CommandDef.SetForce_B(ForceSensor, (int)this.CoeffB);
@@ -378,6 +377,7 @@ namespace RalneLio
                 case ForceSensor.FS1kN: A[1] = coeffA; break;
                 case ForceSensor.FS10kN: A[2] = coeffA; break;
                 case ForceSensor.FS100kN: A[3] = coeffA; break;
+                case ForceSensor.FSYM: A[4] = coeffA; break;
             };
         }
 
@@ -430,6 +430,7 @@ namespace RalneLio
                 case ForceSensor.FS1kN: B[1]=coeffB; break;
                 case ForceSensor.FS10kN: B[2]=coeffB; break;
                 case ForceSensor.FS100kN: B[3]=coeffB; break;
+                case ForceSensor.FSYM: B[4]=coeffB; break;
             };
         }
 

@@ -126,16 +126,21 @@ namespace RalneLio
 				{
 					BinaryFormatter _binaryFormatter = new BinaryFormatter();
 					_binaryFormatter.Serialize(_streamSaveFile, doc);
+					// Closed here, so that a failed last write counts as a failed save.
+					_streamSaveFile.Close();
 					doc.FilePath = _saveFileDialog.FileName;
 					Save_Custom();
 				}
 				catch
 				{
 					MessageBox.Show("Zapis do pliku nie powiódł się.", "Błąd podczas operacji plikowej", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					return false;
 				}
 				finally
 				{
-					_streamSaveFile.Close();
+					// After a failed write the stream still holds data it cannot write, so this close
+					// fails once more; the failure has already been reported.
+					try { _streamSaveFile.Close(); } catch (IOException) { }
 				}
 				return true;
 			}
@@ -164,16 +169,20 @@ namespace RalneLio
 					(doc as DocumentStats).FillListForSerialization();
 					XmlSerializer xmlSerializer = new XmlSerializer(typeof(DocumentStats));
 					xmlSerializer.Serialize(_streamSaveFile, doc);
+					_streamSaveFile.Close();
 					doc.FilePath = _saveFileDialog.FileName;
 					Save_Custom();
 				}
 				catch
 				{
 					MessageBox.Show("Zapis do pliku nie powiódł się.", "Błąd podczas operacji plikowej", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					return false;
 				}
 				finally
 				{
-					_streamSaveFile.Close();
+					// After a failed write the stream still holds data it cannot write, so this close
+					// fails once more; the failure has already been reported.
+					try { _streamSaveFile.Close(); } catch (IOException) { }
 				}
 				return true;
 			}
@@ -233,6 +242,7 @@ namespace RalneLio
 						if (file != null)
 						{
 							BinaryFormatter _binaryFormatter = new BinaryFormatter();
+							_binaryFormatter.Binder = new DocumentBinder();
 							doc = (Document)_binaryFormatter.Deserialize(file);
 							file.Close();
 
@@ -248,7 +258,7 @@ namespace RalneLio
 					}
 					finally
 					{
-						if ( file != null ) file.Close();
+						try { if ( file != null ) file.Close(); } catch (IOException) { }
 					}
 				}
 			}
@@ -310,6 +320,7 @@ namespace RalneLio
 					try
 					{
 						BinaryFormatter _binaryFormatter = new BinaryFormatter();
+						_binaryFormatter.Binder = new DocumentBinder();
 						Document doc = (Document)_binaryFormatter.Deserialize(file);
 						_childForm.Document = doc;
 						_childForm.UserDocument.FilePath = _openFileDialog.FileName;
@@ -1537,6 +1548,7 @@ namespace RalneLio
 				{
 					_streamWriter = new StreamWriter( _streamSaveFile , System.Text.Encoding.UTF8);
 					(ActiveMdiChild as Child).UserDocument.ExportToAscii( _streamWriter );
+					_streamWriter.Close();
 				}
 				catch
 				{
@@ -1544,9 +1556,14 @@ namespace RalneLio
 				}
 				finally
 				{
-					if (_streamWriter != null)
-						_streamWriter.Close();
-					_streamSaveFile.Close();
+					// As in Save: after a failed write closing fails once more.
+					try
+					{
+						if (_streamWriter != null)
+							_streamWriter.Close();
+						_streamSaveFile.Close();
+					}
+					catch (IOException) { }
 				}
 			}
 			else
@@ -2050,6 +2067,7 @@ namespace RalneLio
 
 		private void InitSocket()
 		{
+			if (_socket != null) _socket.Close();
 			_socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 			_socket.ReceiveTimeout = 1000;
 			_socket.Blocking = true;
@@ -2108,7 +2126,12 @@ namespace RalneLio
 					_lastReceive = null;
 					_lastSend = null;
 					_keepAliveSend = Environment.TickCount;
-					SendCommandQueue.Clear();
+					// Requests dropped here release the threads waiting for their answer.
+					lock (SendCommandQueue.SyncRoot)
+					{
+						foreach (SendCommand queued in SendCommandQueue) queued.SynchroImmediateAnswer.Set();
+						SendCommandQueue.Clear();
+					}
 					Thread.Sleep(2000);
 					GetCoeff(CommandDef.ForceSensor.FS100N);
 					GetCoeff(CommandDef.ForceSensor.FS1kN);
@@ -2147,7 +2170,11 @@ namespace RalneLio
 			try
 			{
 				byte[] bufferIn = ReceiveCommand.MakeBuffer();
-				if (_socket.Receive(bufferIn) != bufferIn.Length)
+				// A frame may arrive in several segments, so reading goes on until it is whole.
+				int received = 0, count;
+				while (received < bufferIn.Length && (count = _socket.Receive(bufferIn, received, bufferIn.Length - received, SocketFlags.None)) > 0)
+					received += count;
+				if (received != bufferIn.Length)
 				{
 					LastError = LastErrors.RECEIVE;
 					return false;
@@ -2319,6 +2346,7 @@ namespace RalneLio
 						&& sc.OrderTMS != SendCommand.SubOrderTMS.STOP
 						&& sc.OrderTMS != SendCommand.SubOrderTMS.TIMEOUTOFF)
 					{
+						sc.SynchroImmediateAnswer.Set();
 						return;
 					}
 					// just cancel hold when no holded

@@ -101,7 +101,7 @@ namespace RalneLioTests
         {
             using (Stream file = File.OpenRead(path))
             {
-                Document doc = (Document)new BinaryFormatter().Deserialize(file);
+                Document doc = (Document)new BinaryFormatter { Binder = new DocumentBinder() }.Deserialize(file);
                 doc.FilePath = path;
                 return doc;
             }
@@ -144,6 +144,11 @@ namespace RalneLioTests
                     Assert.NotNull(opened.CalculateParam.Parameters["Main_MaxForce"]);
                     Assert.Equal(Flat(doc.CalculateParam.Parameters), Flat(opened.CalculateParam.Parameters));
                 }
+
+                // a file holding any other type is refused before that type is built
+                using (Stream file = File.Create(path))
+                    new BinaryFormatter().Serialize(file, new System.Collections.Hashtable());
+                Assert.Throws<System.Runtime.Serialization.SerializationException>(() => Load(path));
             }
             finally
             {
