@@ -627,7 +627,7 @@ namespace RalneLio
         public void SetBreak(double force)
         {
             CharacteristicPoint.Break = _maxdiffind;
-            if (Math.Abs(force - _lastForce) >= _maxdiffind) _maxdiffind = _lastInd;
+            if (Math.Abs(force - _lastForce) >= _maxdiff) _maxdiffind = _lastInd;
             if (CharacteristicPoint.Break < 0) CharacteristicPoint.Break = 0;
         }
         public void SetTimeoutOn(int ind)

@@ -314,9 +314,10 @@ namespace RalneLio
                         foreach (Document dd in docs.Values)
                         {
                             currDoc = dd;
+                            max = min = 0;
                             // The cycle count is taken from CyclicPoint2, so the other per-cycle
                             // lists must have at least that many entries. When there are no
-                            // cycles, max and min keep the values from the previous document.
+                            // cycles, max and min stay 0.
                             for (int i = 0; i < currDoc.CharacteristicPoint.CyclicPoint2.Count; i++)
                             {
                                 // Total strain for each cycle is measured from the first point of
@@ -353,6 +354,7 @@ namespace RalneLio
                         foreach (Document dd in docs.Values)
                         {
                             currDoc = dd;
+                            max = min = 0;
                             for (int i = 0; i < currDoc.CharacteristicPoint.CyclicPoint2.Count; i++)
                             {
                                 // Elastic strain is the distance from the cycle's peak extension
@@ -385,6 +387,7 @@ namespace RalneLio
                         foreach (Document dd in docs.Values)
                         {
                             currDoc = dd;
+                            max = min = 0;
                             for (int i = 0; i < currDoc.CharacteristicPoint.CyclicPoint2.Count; i++)
                             {
                                 // Plastic strain is the offset of the cycle's CyclicPoint4 from
@@ -417,6 +420,7 @@ namespace RalneLio
                         foreach (Document dd in docs.Values)
                         {
                             currDoc = dd;
+                            max = min = 0;
                             for (int i = 0; i < currDoc.CharacteristicPoint.CyclicPoint2.Count; i++)
                             {
                                 extval = currDoc.TablePosition[currDoc.CharacteristicPoint.MaxExtenseCycle[i]] - currDoc.TablePosition[currDoc.CharacteristicPoint.MinExtenseCycle[i]];
@@ -451,6 +455,7 @@ namespace RalneLio
                         foreach (Document dd in docs.Values)
                         {
                             currDoc = dd;
+                            max = min = 0;
                             for (int i = 0; i < currDoc.CharacteristicPoint.CyclicPoint2.Count; i++)
                             {
                                 // Force reduction is relative to cycle 0, so cycle 0 always gives
@@ -487,6 +492,7 @@ namespace RalneLio
                         foreach (Document dd in docs.Values)
                         {
                             currDoc = dd;
+                            max = min = 0;
                             for (int i = 0; i < currDoc.CharacteristicPoint.CyclicPoint2.Count; i++)
                             {
                                 // Relaxation is the spread between the maximum and minimum force

@@ -692,6 +692,7 @@ namespace RalneLio
                 memory.Seek(0, SeekOrigin.Begin);
                 memory.Read(m_byte, 0, (int)memory.Length);
             }
+            bitmap.Dispose();
             string strBase64 = Convert.ToBase64String(m_byte);
             return strBase64;
         }
@@ -812,7 +813,9 @@ namespace RalneLio
             int index;
             // Picks the menu from whatever lies under the cursor; anything unmatched, including
             // the Y2 axis, gets the general chart menu.
-            bool primObj = myPane.FindNearestObject(mousePt, CreateGraphics(), out objectPrim, out index);
+            bool primObj;
+            using (Graphics g = CreateGraphics())
+                primObj = myPane.FindNearestObject(mousePt, g, out objectPrim, out index);
 
             if (primObj)
             {

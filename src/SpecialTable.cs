@@ -45,7 +45,7 @@ namespace RalneLio {
             }
         }
 
-        public double MaxInd {
+        public int MaxInd {
             get {
                 return maxInd;
             }

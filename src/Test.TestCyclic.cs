@@ -224,10 +224,10 @@ namespace RalneLio
                     Remove.AddUnit("um", 0.000001);
                     Remove.AddUnit("mm", 0.001);
                     Remove.SetErrorMessages("Odkształcenie zbyt małe", "Odkształcenie zbyt duże"); 
-                    // In elongation mode the order is inverted: Load is capped by Remove, and
-                    // Remove runs from Load up to 1.5 m.
-                    Load.ActivateLimit(0, Remove.SIValue);
-                    Remove.ActivateLimit(Load.SIValue, 1.5);
+                    // As in force mode, Load stays at or above Remove (up to 1.5 m), and Remove
+                    // at or below Load.
+                    Load.ActivateLimit(Remove.SIValue, 1.5);
+                    Remove.ActivateLimit(0, Load.SIValue);
                     Vload.AddUnit("mm/s", 0.001); ;
                     // mm/min is 0.001/60 m/s. The cap of 0.01 m/s equals 10 mm/s, or 600 mm/min.
                     Vload.AddUnit("mm/min", 1.6666666666666667E-05);

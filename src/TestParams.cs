@@ -136,11 +136,19 @@ namespace RalneLio
         }
 
         /// <summary>
-        /// Only this entry passes the real sensor maximum; every change handler passes 0, which
-        /// drops the ceiling back to 100000 or to Fmax.
+        /// Not serialized, like the force sensor; the change handlers pass 0, and RefreshLimits
+        /// then keeps this maximum.
+        /// </summary>
+        [NonSerialized]
+        private double forceSensorMax;
+
+        /// <summary>
+        /// Only this entry passes the real sensor maximum; it is kept for the refreshes that
+        /// follow a change of any watched value.
         /// </summary>
         public void SetForceSensorMax(double fsmax)
         {
+            forceSensorMax = fsmax;
             RefreshLimits(fsmax);   
         }
 
@@ -152,8 +160,10 @@ namespace RalneLio
         internal void RefreshLimits(double fsmax )
         {
             // Force ceiling: an active Fmax wins; otherwise a sensor maximum below 10 counts as
-            // unknown and gives 100000; otherwise the sensor maximum is used. For example, fsmax 0
+            // unknown and gives 100000; otherwise the sensor maximum is used. fsmax 0 stands for
+            // the maximum last given to SetForceSensorMax. For example, with none given fsmax 0
             // gives 100000, and fsmax 5000 gives 5000.
+            if (fsmax == 0) fsmax = forceSensorMax;
             double fs_cmax;
             if (EndConditionTestParam.Fmax.IsActive)
                 fs_cmax = EndConditionTestParam.Fmax.SIValue;

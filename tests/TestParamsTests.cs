@@ -39,6 +39,10 @@ namespace RalneLioTests
             Assert.Equal("Siła zbyt wysoka", tp.TestGeneralParam.FE2.Error);
             Assert.Equal(2000, tp.TestGeneralParam.FE1.Max); // FE1 ≤ FE2
             Assert.Equal(100, tp.TestGeneralParam.Threshold.Max); // threshold ≤ FE1
+
+            tp.TestGeneralParam.Threshold.SetUserValue(50, "N"); // a later change keeps the sensor's maximum
+            Assert.Equal(1000, tp.TestGeneralParam.FE2.Max);
+            Assert.Equal(1000, tp.EndConditionTestParam.Fmax.Max);
         }
 
         [Fact]
@@ -86,6 +90,26 @@ namespace RalneLioTests
             Assert.Contains("Obciążenie wstępne - Błąd \r\nFo - Siła zbyt wysoka", info);
             Assert.Contains("Obciążenie (Load) - Siła zbyt niska", info); // Load ≥ pre-load
             Assert.DoesNotContain("Parametry próby - ", info); // general group hidden when cyclic
+        }
+
+        [Fact]
+        public void CyclicStrainLoadAboveRemoveStaysValidInWizardCopy()
+        {
+            var tp = Stretch();
+            tp.TypeTestParam.IsCyclicTest = true;
+            tp.TestCyclicParam.TypeLoad = Loads.Stretch;
+            tp.TestCyclicParam.Load.SetUserValue(5, "mm");
+            tp.TestCyclicParam.Remove.SetUserValue(2, "mm");
+
+            var bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter(); // as Wizard copies tp
+            using (var ms = new System.IO.MemoryStream())
+            {
+                bf.Serialize(ms, tp);
+                ms.Position = 0;
+                tp = (TestParams)bf.Deserialize(ms);
+            }
+            Assert.Equal("", tp.TestCyclicParam.Load.Error);
+            Assert.Equal("", tp.TestCyclicParam.Remove.Error);
         }
     }
 }
