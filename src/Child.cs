@@ -748,9 +748,9 @@ namespace RalneLio
         }
 
         /// <summary>
-        /// Rewrites the texts of one group already in the tree; it never adds nodes. An unknown
-        /// property name is ignored. The tree must already hold a child keyed by propName with
-        /// children keyed by each ID, because a missing key yields null and the next lookup throws.
+        /// Rebuilds the nodes of one group already in the tree, so values that became active or
+        /// inactive (such as B after a change of cross-section) appear or go. An unknown property
+        /// name is ignored. The tree must already hold a child keyed by propName.
         /// </summary>
         public void RefreshTestParam(string propName)
         {
@@ -761,15 +761,16 @@ namespace RalneLio
             SpecialTree<Parameter> spTree = new SpecialTree<Parameter>();
             SpecialTreeNode<Parameter> Parent = spTree.AddNode(new Parameter(""), propName);
             prop.FillParamTree(spTree, Parent);
-            foreach (SpecialTreeNode<Parameter> currentNode in Parent.ListNode)
-                treeViewTest.Nodes[0].Nodes[propName].Nodes[currentNode.ID].Text = currentNode.Node.ToString();
+            TreeNodeCollection nodes = treeViewTest.Nodes[0].Nodes[propName].Nodes;
+            nodes.Clear();
+            SpecialTree<Parameter>.FillTree(Parent.ListNode, nodes);
         }
 
         /// <summary>
         /// Refreshes one result and, recursively, its whole subtree. A missing row is added under
-        /// its parent's row, which must already be in the grid; an existing row is updated in
-        /// place. A node with a null Node only groups children and gets no row update. An unknown
-        /// group is ignored.
+        /// its parent's row, or at the top when the parent is the root, which has no row; an
+        /// existing row is updated in place. A node with a null Node only groups children and gets
+        /// no row update. An unknown group is ignored.
         /// </summary>
         public void RefreshTestRezult(string group)
         {
@@ -778,7 +779,10 @@ namespace RalneLio
             if (rez.Node != null)
             {
                 if (treeGridView.GetNodeByTag(treeGridView.Nodes, rez.ID) == null)
-                    treeGridView.GetNodeByTag(treeGridView.Nodes, rez.Parent.ID).Nodes.Add(rez.ID, new object[] { rez.Node.Name, rez.Node.Value });
+                {
+                    AdvancedDataGridView.TreeGridNode parentRow = treeGridView.GetNodeByTag(treeGridView.Nodes, rez.Parent.ID);
+                    (parentRow == null ? treeGridView.Nodes : parentRow.Nodes).Add(rez.ID, new object[] { rez.Node.Name, rez.Node.Value });
+                }
                 else
                 {
                     treeGridView.SetCellValue(rez.ID, "ParamName", rez.Node.Name);

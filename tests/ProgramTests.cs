@@ -242,6 +242,29 @@ namespace RalneLioTests
         }
 
         [Fact]
+        public void ChangesAfterTheTestAddTheirRowsToTheWindow()
+        {
+            Document doc = new Document();
+            TestParams param = new TestParams();
+            param.TypeTestParam.TypeOfTest = Tests.Stretch;
+            param.TestGeneralParam.Validate();
+            param.CrossSectionParam.TypeCrossSection = CrossSections.Round;
+            param.TestGeneralParam.FE2.SetUserValue(8, "kN"); // never reached, so no Young modulus
+            doc.UserTestParam = param;
+            Sampled(1, doc);
+            doc.EndTest(StopReasons.PC);
+            using (Child child = new Child(doc))
+            {
+                param.CrossSectionParam.TypeCrossSection = CrossSections.Rectangle; // as the wizard after the test
+                doc.RefreshParamsAndRezult();
+                Assert.NotNull(Find<TreeView>(child, "treeViewTest").Nodes["TestParam"].Nodes["CrossSectionParam"].Nodes["CrossSectionParam_B"]);
+
+                doc.ChangeYoungBracket(false, 150, 1, "kN"); // "Moduł Younga - koniec przedziału" on the chart
+                Assert.EndsWith("[GPa]", GridValue(child, "Metoda siecznej E ="));
+            }
+        }
+
+        [Fact]
         public void ClearedWindowDrawsOnlyTheNextTest()
         {
             Document doc = Tested(1);
