@@ -226,7 +226,7 @@ namespace RalneLio
                     _parameters.AddNode(pbreak, new Parameter("Przeliczona praca zniszczenia Wbreak/S =", string.Format("{0:0.000} [N/mm]", WorkBreakRezultPerS / 1000d)), "Break_WS");
                     if (TestParam.TypeTestParam.IsEvansTest)
                     {
-                        _parameters.AddNode(pbreak, new Parameter("Odporność na kruche pękanie KIc =", string.Format("{0:0.000} [MPa√m]", (force[CharacteristicPoint.Break] * TestParam.CoeffEvans * 1000d))), "Break_KIc");
+                        _parameters.AddNode(pbreak, new Parameter("Odporność na kruche pękanie KIc =", string.Format("{0:0.000} [MPa√m]", (force[CharacteristicPoint.Break] * TestParam.CoeffEvans / 1000d))), "Break_KIc");
                     }
                     var pforce = _parameters.AddNode(pbreak, new Parameter("Siła niszcząca Fbreak =", string.Format("{0:0.000} [kN]", force[CharacteristicPoint.Break])), "Break_F");
                     InsertNodeForce(CharacteristicPoint.Break, pforce, position, force);

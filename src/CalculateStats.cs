@@ -202,7 +202,7 @@ namespace RalneLio
                             currDoc = dd;
                             if (currDoc.CalculateParam.IsBreakWork && currDoc.CharacteristicPoint.Break != -1)
                             {
-                                firstData.Add(currDoc.TableForce[currDoc.CharacteristicPoint.Break] * currDoc.UserTestParam.CoeffEvans * 1000f);
+                                firstData.Add(currDoc.TableForce[currDoc.CharacteristicPoint.Break] * currDoc.UserTestParam.CoeffEvans / 1000f);
                                 firstPath.Add(Path.GetFileName(currDoc.FilePath));
                             }
                         }

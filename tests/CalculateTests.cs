@@ -70,6 +70,28 @@ namespace RalneLioTests
         }
 
         [Fact]
+        public void EvansTestGivesKIcInMPaRootMetre()
+        {
+            var position = new List<double>();
+            var force = new List<double>();
+            Curve(position, force);
+            var tp = new TestParams();
+            tp.TypeTestParam.TypeOfTest = Tests.Flex3point;
+            tp.TypeTestParam.IsEvansTest = true;
+            tp.CrossSectionParam.A.SetUserValue(4, "mm");
+            tp.CrossSectionParam.B.SetUserValue(3, "mm");
+            tp.ToolParam.L0.SetUserValue(20, "mm");
+            tp.ToolParam.C.SetUserValue(1, "mm");
+            var calc = Run(tp, position, force);
+
+            // KIc = Y·1.5·F·L0·√c/(b·a²), Y(0.25) = 1.93 - 3.07/4 + 13.66/16 - 23.98/64 + 25.22/256
+            double y = 1.93 - 3.07 / 4 + 13.66 / 16 - 23.98 / 64 + 25.22 / 256;
+            double fbreak = double.Parse(Value(calc, "Break_F").Split(' ')[0], System.Globalization.CultureInfo.CurrentCulture) * 1000; // N
+            double kic = y * 1.5 * fbreak * 0.020 * System.Math.Sqrt(0.001) / (0.003 * 0.004 * 0.004) / 1e6;
+            Assert.Equal(string.Format("{0:0.000} [MPa√m]", kic), Value(calc, "Break_KIc"));
+        }
+
+        [Fact]
         public void YoungModulusFromFE1ToFE2()
         {
             var position = new List<double>();
