@@ -2409,6 +2409,9 @@ namespace RalneLio
 				TestFase = TestFases.AFTERORDER;
 				// wyzeruj licznik pomiarow
 				_countAfterOrder = 0;
+				// The previous test's samples go now, so that a state change in the first frames
+				// records an index of this test.
+				ClearAllTables();
 				// aktualny NCycle
 				NCycle = 0;
 			}
