@@ -942,65 +942,65 @@ namespace RalneLio
 
             ToolStripMenuItem mitem = new ToolStripMenuItem();
             mitem.Text = "Typ wykresu";
-            ToolStripMenuItem mitem0 = new ToolStripMenuItem();
-            mitem0.Text = "Przemieszczenie od czasu Δl(t)";
-            mitem0.Click += ChartType_L_t;
-            if (AxisX.TypeOfAxis == AxisType.Ax_t && AxisY.TypeOfAxis == AxisType.Ax_L) mitem0.Checked = true; else mitem0.Checked = false;
-            mitem.DropDownItems.Add(mitem0);
-            ToolStripMenuItem mitem1 = new ToolStripMenuItem();
-            mitem1.Text = "Siła od czasu F(t)";
-            mitem1.Click += ChartType_F_t;
-            if (AxisX.TypeOfAxis == AxisType.Ax_t && AxisY.TypeOfAxis == AxisType.Ax_F) mitem1.Checked = true; else mitem1.Checked = false;
-            mitem.DropDownItems.Add(mitem1);
+            ToolStripMenuItem itemL_t = new ToolStripMenuItem();
+            itemL_t.Text = "Przemieszczenie od czasu Δl(t)";
+            itemL_t.Click += ChartType_L_t;
+            if (AxisX.TypeOfAxis == AxisType.Ax_t && AxisY.TypeOfAxis == AxisType.Ax_L) itemL_t.Checked = true; else itemL_t.Checked = false;
+            mitem.DropDownItems.Add(itemL_t);
+            ToolStripMenuItem itemF_t = new ToolStripMenuItem();
+            itemF_t.Text = "Siła od czasu F(t)";
+            itemF_t.Click += ChartType_F_t;
+            if (AxisX.TypeOfAxis == AxisType.Ax_t && AxisY.TypeOfAxis == AxisType.Ax_F) itemF_t.Checked = true; else itemF_t.Checked = false;
+            mitem.DropDownItems.Add(itemF_t);
             // For SetL0 tests only the Δl(t) and F(t) types are offered.
             if (UserDocument.UserTestParam.TypeTestParam.TypeOfTest != Tests.SetL0)
             {
-                ToolStripMenuItem mitem4 = new ToolStripMenuItem();
-                mitem4.Text = "Odkształcenie od czasu ε(t)";
-                mitem4.Click += ChartType_E_t;
-                if (AxisX.TypeOfAxis == AxisType.Ax_t && AxisY.TypeOfAxis == AxisType.Ax_E) mitem4.Checked = true; else mitem4.Checked = false;
-                mitem.DropDownItems.Add(mitem4);
-                ToolStripMenuItem mitem5 = new ToolStripMenuItem();
-                mitem5.Text = "Naprężenie od czasu σ(t)";
-                mitem5.Click += ChartType_S_t;
-                if (AxisX.TypeOfAxis == AxisType.Ax_t && AxisY.TypeOfAxis == AxisType.Ax_S) mitem5.Checked = true; else mitem5.Checked = false;
-                mitem.DropDownItems.Add(mitem5);
-                ToolStripSeparator mitem6 = new ToolStripSeparator();
-                mitem.DropDownItems.Add(mitem6);
-                ToolStripMenuItem mitem2 = new ToolStripMenuItem();
-                mitem2.Text = "Siła od przemieszczenia F(Δl)";
-                mitem2.Click += ChartType_F_L;
-                if (AxisX.TypeOfAxis == AxisType.Ax_L && AxisY.TypeOfAxis == AxisType.Ax_F) mitem2.Checked = true; else mitem2.Checked = false;
-                mitem.DropDownItems.Add(mitem2);
-                ToolStripMenuItem mitem3 = new ToolStripMenuItem();
-                mitem3.Text = "Siła od odkształcenia F(ε)";
-                mitem3.Click += ChartType_F_E;
-                if (AxisX.TypeOfAxis == AxisType.Ax_E && AxisY.TypeOfAxis == AxisType.Ax_F) mitem3.Checked = true; else mitem3.Checked = false;
-                mitem.DropDownItems.Add(mitem3);
-                ToolStripSeparator mitem7 = new ToolStripSeparator();
-                mitem.DropDownItems.Add(mitem7);
-                ToolStripMenuItem mitem8 = new ToolStripMenuItem();
-                mitem8.Text = "Naprężenie od przemieszczenia σ(Δl)";
-                mitem8.Click += ChartType_S_L;
-                if (AxisX.TypeOfAxis == AxisType.Ax_L && AxisY.TypeOfAxis == AxisType.Ax_S) mitem8.Checked = true; else mitem8.Checked = false;
-                mitem.DropDownItems.Add(mitem8);
-                ToolStripMenuItem mitem9 = new ToolStripMenuItem();
-                mitem9.Text = "Naprężenie od odkształcenia σ(ε)";
-                mitem9.Click += ChartType_S_E;
-                if (AxisX.TypeOfAxis == AxisType.Ax_E && AxisY.TypeOfAxis == AxisType.Ax_S) mitem9.Checked = true; else mitem9.Checked = false;
-                mitem.DropDownItems.Add(mitem9);
+                ToolStripMenuItem itemE_t = new ToolStripMenuItem();
+                itemE_t.Text = "Odkształcenie od czasu ε(t)";
+                itemE_t.Click += ChartType_E_t;
+                if (AxisX.TypeOfAxis == AxisType.Ax_t && AxisY.TypeOfAxis == AxisType.Ax_E) itemE_t.Checked = true; else itemE_t.Checked = false;
+                mitem.DropDownItems.Add(itemE_t);
+                ToolStripMenuItem itemS_t = new ToolStripMenuItem();
+                itemS_t.Text = "Naprężenie od czasu σ(t)";
+                itemS_t.Click += ChartType_S_t;
+                if (AxisX.TypeOfAxis == AxisType.Ax_t && AxisY.TypeOfAxis == AxisType.Ax_S) itemS_t.Checked = true; else itemS_t.Checked = false;
+                mitem.DropDownItems.Add(itemS_t);
+                ToolStripSeparator timeSeparator = new ToolStripSeparator();
+                mitem.DropDownItems.Add(timeSeparator);
+                ToolStripMenuItem itemF_L = new ToolStripMenuItem();
+                itemF_L.Text = "Siła od przemieszczenia F(Δl)";
+                itemF_L.Click += ChartType_F_L;
+                if (AxisX.TypeOfAxis == AxisType.Ax_L && AxisY.TypeOfAxis == AxisType.Ax_F) itemF_L.Checked = true; else itemF_L.Checked = false;
+                mitem.DropDownItems.Add(itemF_L);
+                ToolStripMenuItem itemF_E = new ToolStripMenuItem();
+                itemF_E.Text = "Siła od odkształcenia F(ε)";
+                itemF_E.Click += ChartType_F_E;
+                if (AxisX.TypeOfAxis == AxisType.Ax_E && AxisY.TypeOfAxis == AxisType.Ax_F) itemF_E.Checked = true; else itemF_E.Checked = false;
+                mitem.DropDownItems.Add(itemF_E);
+                ToolStripSeparator forceSeparator = new ToolStripSeparator();
+                mitem.DropDownItems.Add(forceSeparator);
+                ToolStripMenuItem itemS_L = new ToolStripMenuItem();
+                itemS_L.Text = "Naprężenie od przemieszczenia σ(Δl)";
+                itemS_L.Click += ChartType_S_L;
+                if (AxisX.TypeOfAxis == AxisType.Ax_L && AxisY.TypeOfAxis == AxisType.Ax_S) itemS_L.Checked = true; else itemS_L.Checked = false;
+                mitem.DropDownItems.Add(itemS_L);
+                ToolStripMenuItem itemS_E = new ToolStripMenuItem();
+                itemS_E.Text = "Naprężenie od odkształcenia σ(ε)";
+                itemS_E.Click += ChartType_S_E;
+                if (AxisX.TypeOfAxis == AxisType.Ax_E && AxisY.TypeOfAxis == AxisType.Ax_S) itemS_E.Checked = true; else itemS_E.Checked = false;
+                mitem.DropDownItems.Add(itemS_E);
             }
             menuStrip.Items.Add(mitem);
 
             ToolStripSeparator styleSeporator = new ToolStripSeparator();
             menuStrip.Items.Add(styleSeporator);
 
-            ToolStripMenuItem panel2 = new ToolStripMenuItem();
-            panel2.Text = "Panel danych";
+            ToolStripMenuItem panel2Item = new ToolStripMenuItem();
+            panel2Item.Text = "Panel danych";
             // Checked while the data panel is visible; a click toggles it.
-            panel2.Checked = !splitContainer.Panel2Collapsed;
-            panel2.Click += Collaps_Panel2;
-            menuStrip.Items.Add(panel2);
+            panel2Item.Checked = !splitContainer.Panel2Collapsed;
+            panel2Item.Click += Collaps_Panel2;
+            menuStrip.Items.Add(panel2Item);
         }
 
         #endregion

@@ -421,91 +421,91 @@ namespace RalneLio
             ToolStripMenuItem menuItem = new ToolStripMenuItem();
             menuItem.Text = "Typ wykresu";
 
-            ToolStripMenuItem menuItemMake= new ToolStripMenuItem();
-            menuItemMake.Text = "Przemieszczenie od czasu Δl(t)";
-            menuItemMake.Click += ChartType_L_t;
+            ToolStripMenuItem itemL_t= new ToolStripMenuItem();
+            itemL_t.Text = "Przemieszczenie od czasu Δl(t)";
+            itemL_t.Click += ChartType_L_t;
             if (AxisX.TypeOfAxis == AxisType.Ax_t && AxisY.TypeOfAxis == AxisType.Ax_L)
-                menuItemMake.Checked = true;
+                itemL_t.Checked = true;
             else
-                menuItemMake.Checked = false;
+                itemL_t.Checked = false;
             // Кидаем его в слот
-            menuItem.DropDownItems.Add(menuItemMake);
+            menuItem.DropDownItems.Add(itemL_t);
 
-            ToolStripMenuItem _menuItemMake = new ToolStripMenuItem();
-            _menuItemMake.Text = "Siła od czasu F(t)";
-            _menuItemMake.Click += ChartType_F_t;
+            ToolStripMenuItem itemF_t = new ToolStripMenuItem();
+            itemF_t.Text = "Siła od czasu F(t)";
+            itemF_t.Click += ChartType_F_t;
             if (AxisX.TypeOfAxis == AxisType.Ax_t && AxisY.TypeOfAxis == AxisType.Ax_F)
-                _menuItemMake.Checked = true;
+                itemF_t.Checked = true;
             else
-                _menuItemMake.Checked = false;
+                itemF_t.Checked = false;
 
-            menuItem.DropDownItems.Add(_menuItemMake);
+            menuItem.DropDownItems.Add(itemF_t);
 
             if (UserDocument.DocumentList.Count > 0)
             {
                 if (UserDocument.GetDocument(0).UserTestParam.TypeTestParam.TypeOfTest != Tests.SetL0)
                 {
-                    ToolStripMenuItem __menuItemMake = new ToolStripMenuItem();
-                    __menuItemMake.Text = "Odkształcenie od czasu ε(t)";
-                    __menuItemMake.Click += ChartType_E_t;
+                    ToolStripMenuItem itemE_t = new ToolStripMenuItem();
+                    itemE_t.Text = "Odkształcenie od czasu ε(t)";
+                    itemE_t.Click += ChartType_E_t;
                     if (AxisX.TypeOfAxis == AxisType.Ax_t && AxisY.TypeOfAxis == AxisType.Ax_E)
-                        __menuItemMake.Checked = true;
+                        itemE_t.Checked = true;
                     else
-                        __menuItemMake.Checked = false;
-                    menuItem.DropDownItems.Add(__menuItemMake);
+                        itemE_t.Checked = false;
+                    menuItem.DropDownItems.Add(itemE_t);
 
-                    ToolStripMenuItem ___menuItemMake = new ToolStripMenuItem();
-                    ___menuItemMake.Text = "Naprężenie od czasu σ(t)";
-                    ___menuItemMake.Click += ChartType_S_t;
+                    ToolStripMenuItem itemS_t = new ToolStripMenuItem();
+                    itemS_t.Text = "Naprężenie od czasu σ(t)";
+                    itemS_t.Click += ChartType_S_t;
                     if (AxisX.TypeOfAxis == AxisType.Ax_t && AxisY.TypeOfAxis == AxisType.Ax_S)
-                        ___menuItemMake.Checked = true;
+                        itemS_t.Checked = true;
                     else
-                        ___menuItemMake.Checked = false;
-                    menuItem.DropDownItems.Add(___menuItemMake);
+                        itemS_t.Checked = false;
+                    menuItem.DropDownItems.Add(itemS_t);
 
-                    ToolStripSeparator menuSingleItem_ = new ToolStripSeparator();
-                    menuItem.DropDownItems.Add(menuSingleItem_);
+                    ToolStripSeparator timeSeparator = new ToolStripSeparator();
+                    menuItem.DropDownItems.Add(timeSeparator);
 
-                    ToolStripMenuItem ____menuItemMake = new ToolStripMenuItem();
-                    ____menuItemMake.Text = "Siła od przemieszczenia F(Δl)";
-                    ____menuItemMake.Click += ChartType_F_L;
+                    ToolStripMenuItem itemF_L = new ToolStripMenuItem();
+                    itemF_L.Text = "Siła od przemieszczenia F(Δl)";
+                    itemF_L.Click += ChartType_F_L;
                     if (AxisX.TypeOfAxis == AxisType.Ax_L && AxisY.TypeOfAxis == AxisType.Ax_F)
-                        ____menuItemMake.Checked = true;
+                        itemF_L.Checked = true;
                     else
-                        ____menuItemMake.Checked = false;
-                    menuItem.DropDownItems.Add(____menuItemMake);
+                        itemF_L.Checked = false;
+                    menuItem.DropDownItems.Add(itemF_L);
 
-                    ToolStripMenuItem _____menuItemMake = new ToolStripMenuItem();
-                    _____menuItemMake.Text = "Siła od odkształcenia F(ε)";
-                    _____menuItemMake.Click += ChartType_F_E;
+                    ToolStripMenuItem itemF_E = new ToolStripMenuItem();
+                    itemF_E.Text = "Siła od odkształcenia F(ε)";
+                    itemF_E.Click += ChartType_F_E;
                     if (AxisX.TypeOfAxis == AxisType.Ax_E && AxisY.TypeOfAxis == AxisType.Ax_F)
-                        _____menuItemMake.Checked = true;
+                        itemF_E.Checked = true;
                     else
-                        _____menuItemMake.Checked = false;
-                    menuItem.DropDownItems.Add(_____menuItemMake);
+                        itemF_E.Checked = false;
+                    menuItem.DropDownItems.Add(itemF_E);
 
                     // Разделительный элемент
 
-                    ToolStripSeparator menuSingleItem = new ToolStripSeparator();
-                    menuItem.DropDownItems.Add(menuSingleItem);
+                    ToolStripSeparator forceSeparator = new ToolStripSeparator();
+                    menuItem.DropDownItems.Add(forceSeparator);
 
-                    ToolStripMenuItem ______menuItemMake = new ToolStripMenuItem();
-                    ______menuItemMake.Text = "Naprężenie od przemieszczenia σ(Δl)";
-                    ______menuItemMake.Click += ChartType_S_L;
+                    ToolStripMenuItem itemS_L = new ToolStripMenuItem();
+                    itemS_L.Text = "Naprężenie od przemieszczenia σ(Δl)";
+                    itemS_L.Click += ChartType_S_L;
                     if (AxisX.TypeOfAxis == AxisType.Ax_L && AxisY.TypeOfAxis == AxisType.Ax_S)
-                        ______menuItemMake.Checked = true;
+                        itemS_L.Checked = true;
                     else
-                        ______menuItemMake.Checked = false;
-                    menuItem.DropDownItems.Add(______menuItemMake);
+                        itemS_L.Checked = false;
+                    menuItem.DropDownItems.Add(itemS_L);
 
-                    ToolStripMenuItem _______menuItemMake = new ToolStripMenuItem();
-                    _______menuItemMake.Text = "Naprężenie od odkształcenia σ(ε)";
-                    _______menuItemMake.Click += ChartType_S_E;
+                    ToolStripMenuItem itemS_E = new ToolStripMenuItem();
+                    itemS_E.Text = "Naprężenie od odkształcenia σ(ε)";
+                    itemS_E.Click += ChartType_S_E;
                     if (AxisX.TypeOfAxis == AxisType.Ax_E && AxisY.TypeOfAxis == AxisType.Ax_S)
-                        _______menuItemMake.Checked = true;
+                        itemS_E.Checked = true;
                     else
-                        _______menuItemMake.Checked = false;
-                    menuItem.DropDownItems.Add(_______menuItemMake);
+                        itemS_E.Checked = false;
+                    menuItem.DropDownItems.Add(itemS_E);
                 }
             }
             // Кидаем его в слот
@@ -514,11 +514,11 @@ namespace RalneLio
             ToolStripSeparator menuItemSeparator = new ToolStripSeparator();
             menuStrip.Items.Add(menuItemSeparator);
 
-            ToolStripMenuItem _menuItem = new ToolStripMenuItem();
-            _menuItem.Text = "Panel danych";
-            _menuItem.Checked = !splitContainer.Panel2Collapsed;
-            _menuItem.Click += Collaps_Panel2;
-            menuStrip.Items.Add(_menuItem);
+            ToolStripMenuItem panel2Item = new ToolStripMenuItem();
+            panel2Item.Text = "Panel danych";
+            panel2Item.Checked = !splitContainer.Panel2Collapsed;
+            panel2Item.Click += Collaps_Panel2;
+            menuStrip.Items.Add(panel2Item);
         }
 
         void Click_UnitX(object sender, EventArgs e)
