@@ -30,14 +30,14 @@ namespace RalneLio
 
                 int indE = 0;
                 string template;
-                foreach (int iii in result.IndError)
+                foreach (int i in result.IndError)
                 {
                     // The precision string goes into the format item, so with prec "F3" and unit
                     // "[kN]" the value 12.3456 is shown as "12.346 [kN]".
                     template = "{0:" + prec + "} " + unit;
-                    // path[iii] names the file that produced the outlier, so data and path must be
+                    // path[i] names the file that produced the outlier, so data and path must be
                     // filled in the same order and hold the same number of entries.
-                    _parameters.AddNode(errorCls, new Parameter(path[iii], String.Format(template, data[iii])), ID + "_Error_" + (++indE).ToString());
+                    _parameters.AddNode(errorCls, new Parameter(path[i], String.Format(template, data[i])), ID + "_Error_" + (++indE).ToString());
                 }
             }
         }
@@ -67,10 +67,8 @@ namespace RalneLio
                 List<double> firstData = new List<double>();
                 List<string> firstPath = new List<string>();
 
-                Document currDoc;
-                foreach (Document dd in docs.Values)
+                foreach (Document currDoc in docs.Values)
                 {
-                    currDoc = dd;
                     // The stored time is multiplied by dTime, so a RealTime of 1500 with a dTime of
                     // 0.01 gives 15 s.
                     firstData.Add(currDoc.CharacteristicPoint.RealTime * currDoc.CalculateParam.dTime);
@@ -85,9 +83,8 @@ namespace RalneLio
                 firstData.Clear();
                 firstPath.Clear();
                 //Sila
-                foreach (Document dd in docs.Values)
+                foreach (Document currDoc in docs.Values)
                 {
-                    currDoc = dd;
                     firstData.Add(currDoc.TableForce[currDoc.CharacteristicPoint.MinForce]);
                     firstPath.Add(Path.GetFileName(currDoc.FilePath));
                 }
@@ -96,9 +93,8 @@ namespace RalneLio
                 firstData.Clear();
                 firstPath.Clear();
                 //Sila
-                foreach (Document dd in docs.Values)
+                foreach (Document currDoc in docs.Values)
                 {
-                    currDoc = dd;
                     firstData.Add(currDoc.TableForce[currDoc.CharacteristicPoint.MaxForce]);
                     firstPath.Add(Path.GetFileName(currDoc.FilePath));
                 }
@@ -106,9 +102,8 @@ namespace RalneLio
 
                 firstData.Clear();
                 firstPath.Clear();
-                foreach (Document dd in docs.Values)
+                foreach (Document currDoc in docs.Values)
                 {
-                    currDoc = dd;
                     // Strength is the maximum force times CoeffStress divided by 1000; for
                     // example, 10 kN with a CoeffStress of 50000 gives 500 MPa.
                     firstData.Add(currDoc.TableForce[currDoc.CharacteristicPoint.MaxForce] * currDoc.UserTestParam.CoeffStress / 1000f);
@@ -118,9 +113,8 @@ namespace RalneLio
 
                 firstData.Clear();
                 firstPath.Clear();
-                foreach (Document dd in docs.Values)
+                foreach (Document currDoc in docs.Values)
                 {
-                    currDoc = dd;
                     // Both displacements are measured from the position at TestRealStart, not from
                     // the first sample of the table.
                     firstData.Add(currDoc.TablePosition[currDoc.CharacteristicPoint.MinExtense] - currDoc.TablePosition[currDoc.CharacteristicPoint.TestRealStart]);
@@ -130,9 +124,8 @@ namespace RalneLio
 
                 firstData.Clear();
                 firstPath.Clear();
-                foreach (Document dd in docs.Values)
+                foreach (Document currDoc in docs.Values)
                 {
-                    currDoc = dd;
                     firstData.Add(currDoc.TablePosition[currDoc.CharacteristicPoint.MaxExtense] - currDoc.TablePosition[currDoc.CharacteristicPoint.TestRealStart]);
                     firstPath.Add(Path.GetFileName(currDoc.FilePath));
                 }
@@ -148,9 +141,8 @@ namespace RalneLio
                 oper.MoveNext();
                 isBreak = false;
                 List<string> noInfo = new List<string>();
-                foreach (Document dd in docs.Values)
+                foreach (Document currDoc in docs.Values)
                 {
-                    currDoc = dd;
                     // A run counts as broken only when break work is enabled and a break point was
                     // found (Break other than -1); every other file goes to the "no break" list.
                     if (currDoc.CalculateParam.IsBreakWork && currDoc.CharacteristicPoint.Break != -1)
@@ -164,9 +156,8 @@ namespace RalneLio
                 {
                     SpecialTreeNode<Parameter> statBreak = _parameters.AddNode(new Parameter("Parametry niszczące"), "Break");
 
-                    foreach (Document dd in docs.Values)
+                    foreach (Document currDoc in docs.Values)
                     {
-                        currDoc = dd;
                         if (currDoc.CalculateParam.IsBreakWork && currDoc.CharacteristicPoint.Break != -1)
                         {
                             firstData.Add(currDoc.CalculateParam.WorkBreakRezult * 1000f);
@@ -179,9 +170,8 @@ namespace RalneLio
                     firstPath.Clear();
 
 
-                    foreach (Document dd in docs.Values)
+                    foreach (Document currDoc in docs.Values)
                     {
-                        currDoc = dd;
                         if (currDoc.CalculateParam.IsBreakWork && currDoc.CharacteristicPoint.Break != -1)
                         {
                             firstData.Add(currDoc.CalculateParam.WorkBreakRezultPerS / 1000f);
@@ -197,9 +187,8 @@ namespace RalneLio
                     // documents differ.
                     if (docs[oper.Current].UserTestParam.TypeTestParam.IsEvansTest)
                     {
-                        foreach (Document dd in docs.Values)
+                        foreach (Document currDoc in docs.Values)
                         {
-                            currDoc = dd;
                             if (currDoc.CalculateParam.IsBreakWork && currDoc.CharacteristicPoint.Break != -1)
                             {
                                 firstData.Add(currDoc.TableForce[currDoc.CharacteristicPoint.Break] * currDoc.UserTestParam.CoeffEvans / 1000f);
@@ -212,9 +201,8 @@ namespace RalneLio
                         firstPath.Clear();
                     }
 
-                    foreach (Document dd in docs.Values)
+                    foreach (Document currDoc in docs.Values)
                     {
-                        currDoc = dd;
                         if (currDoc.CalculateParam.IsBreakWork && currDoc.CharacteristicPoint.Break != -1)
                         {
                             firstData.Add(currDoc.TableForce[currDoc.CharacteristicPoint.Break]);
@@ -230,9 +218,9 @@ namespace RalneLio
                     {
                         SpecialTreeNode<Parameter> noBreak = _parameters.AddNode(statBreak, new Parameter("Nie nastąpiło zerwanie"), "Break_NoBreak");
                         int ind = 0;
-                        foreach (string nnn in noInfo)
+                        foreach (string fileName in noInfo)
                         {
-                            _parameters.AddNode(noBreak, new Parameter(nnn), "Break_NoBreak_" + (++ind).ToString());
+                            _parameters.AddNode(noBreak, new Parameter(fileName), "Break_NoBreak_" + (++ind).ToString());
                         }
                     }
                 }
@@ -240,9 +228,8 @@ namespace RalneLio
                 noInfo.Clear();
 
                 isBreak = false;
-                foreach (Document dd in docs.Values)
+                foreach (Document currDoc in docs.Values)
                 {
-                    currDoc = dd;
                     // Only runs whose Young's calculation reached the FINISH phase are included;
                     // the rest are listed as not calculated.
                     if (currDoc.CalculateParam.IsYoung && currDoc.CalculateParam.YoungFase == YoungFase.FINISH)
@@ -256,9 +243,8 @@ namespace RalneLio
                 {
                     SpecialTreeNode<Parameter> youngMain = _parameters.AddNode(new Parameter("Moduł Younga"), "YoungModule");
 
-                    foreach (Document dd in docs.Values)
+                    foreach (Document currDoc in docs.Values)
                     {
-                        currDoc = dd;
                         if (currDoc.CalculateParam.IsYoung && currDoc.CalculateParam.YoungFase == YoungFase.FINISH)
                         {
                             firstData.Add(currDoc.CalculateParam.YoungSecRezult / 1000f);
@@ -269,9 +255,8 @@ namespace RalneLio
                     firstData.Clear();
                     firstPath.Clear();
 
-                    foreach (Document dd in docs.Values)
+                    foreach (Document currDoc in docs.Values)
                     {
-                        currDoc = dd;
                         if (currDoc.CalculateParam.IsYoung && currDoc.CalculateParam.YoungFase == YoungFase.FINISH)
                         {
                             firstData.Add(currDoc.CalculateParam.YoungLRRezult / 1000f);
@@ -288,9 +273,9 @@ namespace RalneLio
                     {
                         SpecialTreeNode<Parameter> notYoung = _parameters.AddNode(youngMain, new Parameter("Moduł Younga nieobliczony"), "YoungModule_NoYoung");
                         int ind = 0;
-                        foreach (string nnn in noInfo)
+                        foreach (string fileName in noInfo)
                         {
-                            _parameters.AddNode(notYoung, new Parameter(nnn), "YoungModule_NoYoung_" + (++ind).ToString());
+                            _parameters.AddNode(notYoung, new Parameter(fileName), "YoungModule_NoYoung_" + (++ind).ToString());
                         }
                     }
                 }
@@ -311,9 +296,8 @@ namespace RalneLio
                         double max = 0f ;
                         double min = 0f;
                         double extval;
-                        foreach (Document dd in docs.Values)
+                        foreach (Document currDoc in docs.Values)
                         {
-                            currDoc = dd;
                             max = min = 0;
                             // The cycle count is taken from CyclicPoint2, so the other per-cycle
                             // lists must have at least that many entries. When there are no
@@ -351,9 +335,8 @@ namespace RalneLio
                         //Maksymalne odkształcenie elastyczne
                         max = 0d; 
                         min = 0d;
-                        foreach (Document dd in docs.Values)
+                        foreach (Document currDoc in docs.Values)
                         {
-                            currDoc = dd;
                             max = min = 0;
                             for (int i = 0; i < currDoc.CharacteristicPoint.CyclicPoint2.Count; i++)
                             {
@@ -384,9 +367,8 @@ namespace RalneLio
 
                         //Maksymalne odkształcenie plastyczne
                         max = 0f; min = 0f;
-                        foreach (Document dd in docs.Values)
+                        foreach (Document currDoc in docs.Values)
                         {
-                            currDoc = dd;
                             max = min = 0;
                             for (int i = 0; i < currDoc.CharacteristicPoint.CyclicPoint2.Count; i++)
                             {
@@ -417,9 +399,8 @@ namespace RalneLio
                         //Maksymalna retardacja
                         max = 0f; 
                         min = 0f;
-                        foreach (Document dd in docs.Values)
+                        foreach (Document currDoc in docs.Values)
                         {
-                            currDoc = dd;
                             max = min = 0;
                             for (int i = 0; i < currDoc.CharacteristicPoint.CyclicPoint2.Count; i++)
                             {
@@ -452,9 +433,8 @@ namespace RalneLio
                         //Maksymalna reduckja
                         double max = 0f; 
                         double min = 0f;
-                        foreach (Document dd in docs.Values)
+                        foreach (Document currDoc in docs.Values)
                         {
-                            currDoc = dd;
                             max = min = 0;
                             for (int i = 0; i < currDoc.CharacteristicPoint.CyclicPoint2.Count; i++)
                             {
@@ -489,9 +469,8 @@ namespace RalneLio
 
                         //Maksymalna relaksacja
                         max = 0f; min = 0f;
-                        foreach (Document dd in docs.Values)
+                        foreach (Document currDoc in docs.Values)
                         {
-                            currDoc = dd;
                             max = min = 0;
                             for (int i = 0; i < currDoc.CharacteristicPoint.CyclicPoint2.Count; i++)
                             {
