@@ -453,7 +453,7 @@ namespace RalneLio
 			bool isCF_AddTestParam = false;
 			if (ActiveMdiChild is Child)
 			{
-				isChildForm = (isActiveMdiChild && stateForm.OwnerDocument != (ActiveMdiChild as Child).UserDocument) ? true : false;
+				isChildForm = isActiveMdiChild && stateForm.OwnerDocument != (ActiveMdiChild as Child).UserDocument;
 				isCF_IsAfterStartTest = ( isChildForm ? (ActiveMdiChild as Child).UserDocument.IsAfterStartTest : false );
 				isCF_NotAfterStartTest = ( isChildForm ? !(ActiveMdiChild as Child).UserDocument.IsAfterStartTest : false );
 				isCF_AddTestParam = isCF_NotAfterStartTest || ( isCF_IsAfterStartTest && ( (ActiveMdiChild as Child).UserDocument.UserTestParam.TypeTestParam.TypeOfTest != Tests.SetL0 ) );
@@ -461,7 +461,7 @@ namespace RalneLio
 			else
 				if (ActiveMdiChild is ChildStats)
 			{
-				isChildForm = (isActiveMdiChild ? true : false);
+				isChildForm = isActiveMdiChild;
 				isCF_IsAfterStartTest = false;
 				isCF_NotAfterStartTest = true;
 				isCF_AddTestParam = false;
@@ -491,12 +491,12 @@ namespace RalneLio
 			Child childForm = (Child)ActiveMdiChild;
 			if (childForm == null) return;
 			TestParams tp = childForm.UserDocument.UserTestParam;
-			Wizard _u_;
+			Wizard wizard;
 			if (childForm.UserDocument.IsAfterStartTest)
-				_u_ = new Wizard(ref tp, true);
-			else _u_ = new Wizard(ref tp, false);
-			if (_u_.ShowDialog() != DialogResult.OK) return;
-			_u_.GetTestParam(out tp);
+				wizard = new Wizard(ref tp, true);
+			else wizard = new Wizard(ref tp, false);
+			if (wizard.ShowDialog() != DialogResult.OK) return;
+			wizard.GetTestParam(out tp);
 			if (childForm.UserDocument.IsAfterStartTest)
 				childForm.UserDocument.RefreshParamsAndRezult();
 			else
@@ -2395,13 +2395,13 @@ namespace RalneLio
 		{
 			Force = rc.Force;
 			Position = rc.Position * (stateForm.OwnerDocument.UserTestParam.DirectionOfMove == Direction.Down ? -1.0 : 1.0);
-			BitVector32 _state = new BitVector32(rc.State);
+			BitVector32 _receivedState = new BitVector32(rc.State);
 			// Jeżeli test zaczał się od PreLoad
-			if (stateForm.OwnerDocument.UserTestParam.TypeTestParam.IsPreLoadActivate && _state[BitFieldTMSState.bfPreLoadFinish] != 1)
+			if (stateForm.OwnerDocument.UserTestParam.TypeTestParam.IsPreLoadActivate && _receivedState[BitFieldTMSState.bfPreLoadFinish] != 1)
 			{
-				_state[BitFieldTMSState.bfPreLoadIsPending] = 1;
+				_receivedState[BitFieldTMSState.bfPreLoadIsPending] = 1;
 			}
-			State = _state.Data;
+			State = _receivedState.Data;
 			// jezeli test nie pracuje
 			if (TestFase == TestFases.NONE)
 			{
@@ -2427,10 +2427,10 @@ namespace RalneLio
 					if (_countAfterOrder >= _countAfterOrderLimit)
 					{
 						ClearAllTables();
-						if (stateForm.OwnerDocument.UserTestParam.TypeTestParam.IsPreLoadActivate && _state[BitFieldTMSState.bfPreLoadFinish] != 1)
+						if (stateForm.OwnerDocument.UserTestParam.TypeTestParam.IsPreLoadActivate && _receivedState[BitFieldTMSState.bfPreLoadFinish] != 1)
 						{
-							_state[BitFieldTMSState.bfPreLoadIsPending] = 1;
-							State = _state.Data;
+							_receivedState[BitFieldTMSState.bfPreLoadIsPending] = 1;
+							State = _receivedState.Data;
 							TestFase = TestFases.PRELOAD;
 						}
 						else
@@ -2442,7 +2442,7 @@ namespace RalneLio
 					if (TestFase == TestFases.PRELOAD)
 					{
                         // Jeżeli preload wykonano
-                        if (_state[BitFieldTMSState.bfPreLoadFinish] == 1)
+                        if (_receivedState[BitFieldTMSState.bfPreLoadFinish] == 1)
 						{
 							ClearAllTables();
 							TestFase = TestFases.TEST;
@@ -2452,12 +2452,12 @@ namespace RalneLio
 					if (rc.IsProcessEnd)
 					{
 						// Jezeli to jest NORMAL-AsFastAsPossible -> rozpocznij RETURN
-						if (_state[BitFieldTMSState.bfServoWork] == 1)
+						if (_receivedState[BitFieldTMSState.bfServoWork] == 1)
 						{
 							if (TestFase == TestFases.TEST) nextStep = TestFases.RETURN;
 						}
 						// Jezeli to jest SETL0 -> odłóż próbkowanie i ustaw koniec testu
-						if (_state[BitFieldTMSState.bfServoWork] == 0)
+						if (_receivedState[BitFieldTMSState.bfServoWork] == 0)
 						{
 							WaitForResponde = WaitForRespondes.NOTHING;
 							if (TestFase == TestFases.TEST) nextStep = TestFases.NONE;
@@ -2468,7 +2468,7 @@ namespace RalneLio
 					if (TestFase == TestFases.RETURN)
 					{
 						// Jezeli SERVO sie wyłączyło -> koniec zdejmowanej próbki
-						if (_state[BitFieldTMSState.bfServoWork] == 0)
+						if (_receivedState[BitFieldTMSState.bfServoWork] == 0)
 						{
 							WaitForResponde = WaitForRespondes.NOTHING;
 							TestFase = TestFases.NONE;
@@ -2608,7 +2608,7 @@ namespace RalneLio
 			SendCommandQueue.Add(sc);
 		}
 
-		delegate void delSetMetric( string str1 , string str2 , string str3 , string str4 );
+		delegate void delSetMetric( string tester , string material , string organization , string comment );
 
 	}
 }
