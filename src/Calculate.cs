@@ -429,7 +429,7 @@ namespace RalneLio
             // cycles complete.
             if (TestParam.TypeTestParam.IsCyclicTest)
             {
-                var pcycle = _parameters.AddNode(new Parameter("Próba cykliczna"), "Cyclic");
+                _parameters.AddNode(new Parameter("Próba cykliczna"), "Cyclic");
             }
         }
 
@@ -894,8 +894,7 @@ namespace RalneLio
                                     double avg = _sumFirstStepAvg / (double)_sizeStepAvg;
                                     foreach (double dev in _buffStepAvg)
                                     {
-                                        double y = (double)dev;
-                                        _deviationAvg += Math.Abs(y - avg);
+                                        _deviationAvg += Math.Abs(dev - avg);
                                     }
                                 }
                             }
@@ -1103,9 +1102,6 @@ namespace RalneLio
 
             if (TestParam.TypeTestParam.IsCyclicTest)
             {
-                if (CharacteristicPoint.CyclicPoint1.Count > CharacteristicPoint.CyclicPoint2.Count)
-                {
-                }
                 // A load point with no hold end is dropped, so only cycles that reached point 3
                 // are kept.
                 if (CharacteristicPoint.CyclicPoint2.Count > CharacteristicPoint.CyclicPoint3.Count)

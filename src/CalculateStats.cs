@@ -137,8 +137,8 @@ namespace RalneLio
                 bool isBreak;
                 // The enumerator is placed on the first key, and the settings of that first
                 // document (Evans test, cyclic test, load type) are applied to all documents.
-                IEnumerator<string> oper = docs.Keys.GetEnumerator();
-                oper.MoveNext();
+                IEnumerator<string> firstKey = docs.Keys.GetEnumerator();
+                firstKey.MoveNext();
                 isBreak = false;
                 List<string> noInfo = new List<string>();
                 foreach (Document currDoc in docs.Values)
@@ -185,7 +185,7 @@ namespace RalneLio
 
                     // KIc rows appear only when the first document is an Evans test, even if other
                     // documents differ.
-                    if (docs[oper.Current].UserTestParam.TypeTestParam.IsEvansTest)
+                    if (docs[firstKey.Current].UserTestParam.TypeTestParam.IsEvansTest)
                     {
                         foreach (Document currDoc in docs.Values)
                         {
@@ -286,11 +286,11 @@ namespace RalneLio
                 List<double> secondData = new List<double>();
 
                 //Próby cykliczne
-                if (docs[oper.Current].UserTestParam.TypeTestParam.IsCyclicTest)
+                if (docs[firstKey.Current].UserTestParam.TypeTestParam.IsCyclicTest)
                 {
                     SpecialTreeNode<Parameter> cycle = _parameters.AddNode(new Parameter("Próba cykliczna"), "Cyclic");
 
-                    if (docs[oper.Current].UserTestParam.TestCyclicParam.TypeLoad == Loads.Force)
+                    if (docs[firstKey.Current].UserTestParam.TestCyclicParam.TypeLoad == Loads.Force)
                     {
                         //Maksymalne odkształcenie całkowite
                         double max = 0f ;
@@ -502,7 +502,7 @@ namespace RalneLio
                     }
                 }
                 // Dispose is skipped when an exception reaches the catch block.
-                oper.Dispose();
+                firstKey.Dispose();
             }
             catch
             {
