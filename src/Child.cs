@@ -580,55 +580,53 @@ namespace RalneLio
 
         /// <summary>
         /// Appends only the points the tables gained since the last call. PPList must be empty or
-        /// hold exactly the first Count entries of the currently selected tables. Despite their
-        /// names, ltableY is the column for the X axis and ltableX the one for Y. The fallbacks
-        /// match ChangeChartType.
+        /// hold exactly the first Count entries of the currently selected tables. The fallbacks match ChangeChartType.
         /// </summary>
         public void ChangeData()
         {
-            List<double> ltableY;
+            List<double> xTable;
             switch (AxisX.TypeOfAxis)
             {
                 case AxisType.Ax_t:
-                    ltableY = UserDocument.TableTime;
+                    xTable = UserDocument.TableTime;
                     break;
                 case AxisType.Ax_F:
-                    ltableY = UserDocument.TableForce;
+                    xTable = UserDocument.TableForce;
                     break;
                 case AxisType.Ax_L:
-                    ltableY = UserDocument.TablePosition;
+                    xTable = UserDocument.TablePosition;
                     break;
                 case AxisType.Ax_S:
-                    ltableY = UserDocument.TableStress;
+                    xTable = UserDocument.TableStress;
                     break;
                 case AxisType.Ax_E:
-                    ltableY = UserDocument.TableExtens;
+                    xTable = UserDocument.TableExtens;
                     break;
                 default:
-                    ltableY = UserDocument.TableTime;
+                    xTable = UserDocument.TableTime;
                     break;
             }
 
-            List<double> ltableX;
+            List<double> yTable;
             switch (AxisY.TypeOfAxis)
             {
                 case AxisType.Ax_t:
-                    ltableX = UserDocument.TableTime;
+                    yTable = UserDocument.TableTime;
                     break;
                 case AxisType.Ax_F:
-                    ltableX = UserDocument.TableForce;
+                    yTable = UserDocument.TableForce;
                     break;
                 case AxisType.Ax_L:
-                    ltableX = UserDocument.TablePosition;
+                    yTable = UserDocument.TablePosition;
                     break;
                 case AxisType.Ax_S:
-                    ltableX = UserDocument.TableStress;
+                    yTable = UserDocument.TableStress;
                     break;
                 case AxisType.Ax_E:
-                    ltableX = UserDocument.TableExtens;
+                    yTable = UserDocument.TableExtens;
                     break;
                 default:
-                    ltableX = UserDocument.TablePosition;
+                    yTable = UserDocument.TablePosition;
                     break;
             }
 
@@ -636,18 +634,16 @@ namespace RalneLio
             // values are copied starting at index 100. The shorter table bounds the count so every
             // point has both coordinates.
             int pplist_count = PPList.Count;
-            int val_count = ltableY.Count > ltableX.Count ? ltableX.Count : ltableY.Count;
+            int val_count = xTable.Count > yTable.Count ? yTable.Count : xTable.Count;
 
             // Nothing new (or a table shorter than the curve): no copy and no redraw.
             if (!(val_count > pplist_count)) return;
 
-            GraphPane myPane = zedGraphControl.GraphPane;
-
             double[] xarray = new double[val_count - pplist_count];
             double[] yarray = new double[val_count - pplist_count];
 
-            ltableY.CopyTo(pplist_count, xarray, 0, val_count - pplist_count);
-            ltableX.CopyTo(pplist_count, yarray, 0, val_count - pplist_count);
+            xTable.CopyTo(pplist_count, xarray, 0, val_count - pplist_count);
+            yTable.CopyTo(pplist_count, yarray, 0, val_count - pplist_count);
             PPList.Add(xarray, yarray);
 
             zedGraphControl.AxisChange();
@@ -659,7 +655,6 @@ namespace RalneLio
         /// </summary>
         public void ClearData()
         {
-            GraphPane myPane = zedGraphControl.GraphPane;
             //Очищение графика
             PPList.Clear();
             zedGraphControl.AxisChange();
@@ -693,8 +688,7 @@ namespace RalneLio
                 memory.Read(m_byte, 0, (int)memory.Length);
             }
             bitmap.Dispose();
-            string strBase64 = Convert.ToBase64String(m_byte);
-            return strBase64;
+            return Convert.ToBase64String(m_byte);
         }
 
         #endregion
@@ -813,27 +807,27 @@ namespace RalneLio
         private void zedGraphControl_ContextMenuBuilder(ZedGraphControl sender, ContextMenuStrip menuStrip, Point mousePt, ZedGraphControl.ContextMenuObjectState objState)
         {
             GraphPane myPane = zedGraphControl.GraphPane;
-            object objectPrim;
+            object nearestObject;
             int index;
             // Picks the menu from whatever lies under the cursor; anything unmatched, including
             // the Y2 axis, gets the general chart menu.
-            bool primObj;
+            bool found;
             using (Graphics g = CreateGraphics())
-                primObj = myPane.FindNearestObject(mousePt, g, out objectPrim, out index);
+                found = myPane.FindNearestObject(mousePt, g, out nearestObject, out index);
 
-            if (primObj)
+            if (found)
             {
                 // Compares exact type names, so a subclass of an axis or curve type falls through
                 // to the general menu.
-                if (objectPrim.GetType().Name == "XAxis")
+                if (nearestObject.GetType().Name == "XAxis")
                 {
                     MenuAxisChart(menuStrip, AxisX);
                 }
-                else if (objectPrim.GetType().Name == "YAxis")
+                else if (nearestObject.GetType().Name == "YAxis")
                 {
                     MenuAxisChart(menuStrip, AxisY);
                 }
-                else if ((objectPrim.GetType().Name == "LineItem") && (AxisY.TypeOfAxis == AxisType.Ax_F) && (!UserDocument.IsTesting) && (UserDocument.UserTestParam.IsYoung))
+                else if ((nearestObject.GetType().Name == "LineItem") && (AxisY.TypeOfAxis == AxisType.Ax_F) && (!UserDocument.IsTesting) && (UserDocument.UserTestParam.IsYoung))
                 {
                     // Reached only for a click on the curve while Y shows force, no test is
                     // running and the Young range is enabled. The point index also indexes

@@ -251,29 +251,29 @@ namespace RalneLio
                 }
 
                 // Формируем один график
-                ChartStats ParentForChart = new ChartStats();
-                ParentForChart.PPList = new PointPairList(Tables_x.ToArray(), Tables_y.ToArray());
+                ChartStats chart = new ChartStats();
+                chart.PPList = new PointPairList(Tables_x.ToArray(), Tables_y.ToArray());
 
-                ParentForChart.LineColor = rotator.NextColor;
+                chart.LineColor = rotator.NextColor;
 
-                ParentForChart.LineItem = pane.AddCurve("", ParentForChart.PPList, ParentForChart.LineColor, SymbolType.None); // last parameteris SymbolType, And we can have some chartes with same type
+                chart.LineItem = pane.AddCurve("", chart.PPList, chart.LineColor, SymbolType.None); // last parameteris SymbolType, And we can have some chartes with same type
 
-                ParentForChart.LineItem.Line.IsOptimizedDraw = true;
-                ParentForChart.LineItem.IsSelectable = true;
+                chart.LineItem.Line.IsOptimizedDraw = true;
+                chart.LineItem.IsSelectable = true;
 
                 if (contChart == 0)
                 {
                     zedGraphControl.AxisChange();
-                    OriginX = ParentForChart.LineItem.GetXAxis(pane).Scale.Max - ParentForChart.LineItem.GetXAxis(pane).Scale.Min;
+                    OriginX = chart.LineItem.GetXAxis(pane).Scale.Max - chart.LineItem.GetXAxis(pane).Scale.Min;
                     OriginX = OriginX / 10 ;
                 }
                 else
                 {
-                    ParentForChart.OriginX = OriginX*contChart;
+                    chart.OriginX = OriginX*contChart;
                 }
                 contChart++;
 
-                _chartsList.Add(doc.FilePath, ParentForChart);
+                _chartsList.Add(doc.FilePath, chart);
             }
 
             // Обновляем данные об осях.
@@ -927,22 +927,20 @@ namespace RalneLio
             // Выведем выделение 
             if (buttonDelete.Enabled)
             {
-                foreach (var item in _chartsList)
+                foreach (KeyValuePair<String, ChartStats> item in _chartsList)
                 {
-                    KeyValuePair<String, ChartStats> item1 = (KeyValuePair<String, ChartStats>)item;
-                    if (item1.Key == doc.FilePath)
-                        item1.Value.LineItem.IsSelected = true;
+                    if (item.Key == doc.FilePath)
+                        item.Value.LineItem.IsSelected = true;
                     else
-                        item1.Value.LineItem.IsSelected = false;
+                        item.Value.LineItem.IsSelected = false;
                 }
                 zedGraphControl.Refresh();
             }
             else
             {
-                foreach (var item in _chartsList)
+                foreach (KeyValuePair<String, ChartStats> item in _chartsList)
                 {
-                    KeyValuePair<String, ChartStats> item1 = (KeyValuePair<String, ChartStats>)item;
-                    item1.Value.LineItem.IsSelected = false;
+                    item.Value.LineItem.IsSelected = false;
                 }
                 zedGraphControl.Refresh();
             }
@@ -952,12 +950,12 @@ namespace RalneLio
         {
             string[] formats = e.Data.GetFormats();
 
-            foreach (string item in formats)
-                if (item == "FileDrop")
+            foreach (string format in formats)
+                if (format == "FileDrop")
                 {
-                    string[] files = (string[]) e.Data.GetData(item);
-                    foreach(string item1 in files)
-                        if(Path.GetExtension(item1).ToLower() == ".ttest")
+                    string[] files = (string[]) e.Data.GetData(format);
+                    foreach(string file in files)
+                        if(Path.GetExtension(file).ToLower() == ".ttest")
                         {
                             e.Effect = DragDropEffects.Copy;
                             return;
