@@ -33,14 +33,14 @@ namespace RalneLio
         }
         public AxisType TypeOfAxis { get { return axtype; } }
         public int Power { get { return (int)this.units.UserUnit.SICoeff; } }
-        public void AddUnit(string uname, int mn)
+        public void AddUnit(string unitName, int power)
         {
-            this.units.AddUnit(uname, mn);
+            this.units.AddUnit(unitName, power);
         }
-        public void SetUnit(string uuname)
+        public void SetUnit(string unitName)
         {
-            // Selects the unit by name at index 0.
-            this.units.SetUserValue(0, uuname);
+            // Selects the unit by name, with the value 0.
+            this.units.SetUserValue(0, unitName);
         }
         public System.ComponentModel.BindingList<Unit> Units { get { return this.units.UserUnits; } }
         public string UnitName { get { return this.units.UserUnitName; } }
