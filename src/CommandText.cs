@@ -279,7 +279,7 @@ namespace RalneLio
 		    int e = (IEEEi >> 23) & 0xFF;
 		    e -= 127;
 
-		    int m = (int)(IEEEi & 0x7FFFFF);
+		    int m = IEEEi & 0x7FFFFF;
 
 		    UInt32 TMSi = 0;
 		    if ((IEEEi & 2147483648) != 0)
@@ -323,7 +323,7 @@ namespace RalneLio
 	        e = ((e + 127) & 0xFF) << 23;
 
 	        float IEEEf;
-	        (*(int*)&IEEEf) = (int)TMSf & (int)0x7FFFFF;
+	        (*(int*)&IEEEf) = (int)TMSf & 0x7FFFFF;
             (*(int*)&IEEEf) |= e;
 	
 	        if ((TMSf & 0x800000) != 0)

@@ -200,18 +200,14 @@ namespace RalneLio
       // Adding 0.5 before the cast rounds half up for positive values, e.g. 2.5 -> 3 and 2.49 ->
       // 2. The cast truncates toward zero, so negative values round differently, e.g. -1.7 -> -1.
       // Values outside the int range do not throw in the default unchecked context.
-      int i = (int)(d + 0.5);
-
-      return i;
+      return (int)(d + 0.5);
     }
     private int ConvertMToTMS(double m)
     {
       double d = m;
       d = d / (CommandDef.MMAX - CommandDef.MMIN);
       d = d * (CommandDef.MMAXBIN - CommandDef.MMINBIN);
-      int i = (int)(d + 0.5);
-
-      return i;
+      return (int)(d + 0.5);
     }
     /// <summary>
     /// Length to controller units, in the same scale as ConvertVToTMS times IMP. L0 and the strain
@@ -222,9 +218,7 @@ namespace RalneLio
       double d = dl * 1000.0 * CommandDef.VMAX;
       d = d / CommandDef.VMAXBAR;
       d = d * CommandDef.IMP;
-      int i = (int)(d + 0.5);
-
-      return i;
+      return (int)(d + 0.5);
     }
     /// <summary>
     /// Time to controller ticks. With FAQUS at 1000, for example, 2.5 becomes 2500.
@@ -232,9 +226,7 @@ namespace RalneLio
     private int ConvertTToTMS(double t)
     {
       double d = t * CommandDef.FAQUS;
-      int i = (int)(d + 0.5);
-
-      return i;
+      return (int)(d + 0.5);
     }
     private int ConvertFToTMS(double f, CommandDef.ForceSensor fs)
     {
@@ -289,12 +281,12 @@ namespace RalneLio
       // In this frame and in Test, Down encodes as 0. TestCyclic encodes Direction the other way
       // round.
       bv[bfDirection] = testParam.DirectionOfMove == Direction.Down ? 0 : 1;
-      bv[bfOrder] = 1;      //order
+      bv[bfOrder] = (int)SubOrderTMS.SETL0;      //order
       ///////////////////////////////////////////////////////////////////////
       bufferOut.AddRange(BitConverter.GetBytes(bv.Data)); //command word
 
       int ivmax = ConvertVToTMS(testParam.TestGeneralParam.V.SIValue);
-      bufferOut.AddRange(BitConverter.GetBytes((int)ivmax)); //Rate for 5 mm of strain
+      bufferOut.AddRange(BitConverter.GetBytes(ivmax)); //Rate for 5 mm of strain
 
       // Fixed limit, not taken from testParam.
       int imax = ConvertMToTMS(1.5); //int -> 1.5 mm fcc
@@ -329,7 +321,7 @@ namespace RalneLio
       OrderTMS = SubOrderTMS.NORMALMODE;
 
       BitVector32 bv = new BitVector32(0);
-      bv[bfOrder] = 2;      //order
+      bv[bfOrder] = (int)SubOrderTMS.NORMALMODE;      //order
       bv[bfThreshold] = 1;
       bv[bfDirection] = testParam.DirectionOfMove == Direction.Down ? 0 : 1;
       bv[bfIsActiveEndStrainMain] = testParam.EndConditionTestParam.Emax.IsActive ? 1 : 0;
@@ -349,7 +341,7 @@ namespace RalneLio
       // Field order after the command word must match NORMALMODE_N (58). There are eleven 4-byte
       // fields here.
       int ivmax = ConvertVToTMS(testParam.TestGeneralParam.V.SIValue);
-      bufferOut.AddRange(BitConverter.GetBytes((int)ivmax)); //Rate for 5 mm of strain
+      bufferOut.AddRange(BitConverter.GetBytes(ivmax)); //Rate for 5 mm of strain
 
       int iforcethrs = ConvertFToTMS(testParam.TestGeneralParam.Threshold.SIValue, ForceSensor);
       bufferOut.AddRange(BitConverter.GetBytes(iforcethrs));
@@ -410,7 +402,7 @@ namespace RalneLio
       OrderTMS = SubOrderTMS.CYCLICMODE;
 
       BitVector32 bv = new BitVector32(0);
-      bv[bfOrder] = 3;      //order
+      bv[bfOrder] = (int)SubOrderTMS.CYCLICMODE;      //order
       // Selects force control (1) or strain control (0). The Load, Remove, Vload and Vremove
       // fields below change their encoding according to this flag.
       bv[bfForceStrain] = testParam.TestCyclicParam.TypeLoad == Loads.Force ? 1 : 0;
@@ -431,7 +423,7 @@ namespace RalneLio
       // In cyclic mode this slot is always sent as 0. It keeps the same field positions as the
       // NORMALMODE frame.
       int ivmax = 0;
-      bufferOut.AddRange(BitConverter.GetBytes((int)ivmax)); //6 Rate for 5 mm of strain
+      bufferOut.AddRange(BitConverter.GetBytes(ivmax)); //6 Rate for 5 mm of strain
       
       int iforcethrs = ConvertFToTMS(testParam.TestCyclicParam.Threshold.SIValue, ForceSensor);
       bufferOut.AddRange(BitConverter.GetBytes(iforcethrs)); // 7 Threshold force
@@ -564,7 +556,7 @@ namespace RalneLio
 
       BitVector32 bv = new BitVector32(0);
       // Order codes in the command word mirror the SubOrderTMS values sent in byte 3.
-      bv[bfOrder] = 5;
+      bv[bfOrder] = (int)SubOrderTMS.GETSTATE;
       bufferOut.AddRange(BitConverter.GetBytes(bv.Data));
 
       // Tam total 128
@@ -590,7 +582,7 @@ namespace RalneLio
       OrderTMS = SubOrderTMS.HOLDOFF;
 
       BitVector32 bv = new BitVector32(0);
-      bv[bfOrder] = 6;
+      bv[bfOrder] = (int)SubOrderTMS.HOLDOFF;
       bufferOut.AddRange(BitConverter.GetBytes(bv.Data));
 
       // Tam total 128
@@ -616,7 +608,7 @@ namespace RalneLio
 
       BitVector32 bv = new BitVector32(0);
       if (cont)
-        bv[bfOrder] = 7;
+        bv[bfOrder] = (int)SubOrderTMS.TIMEOUTOFF;
       else
         bv[bfOrder] = 0;
       bufferOut.AddRange(BitConverter.GetBytes(bv.Data));
@@ -640,7 +632,7 @@ namespace RalneLio
       OrderTMS = SubOrderTMS.STOP;
 
       BitVector32 bv = new BitVector32(0);
-      bv[bfOrder] = 4;
+      bv[bfOrder] = (int)SubOrderTMS.STOP;
       bufferOut.AddRange(BitConverter.GetBytes(bv.Data));
 
       // Tam total 128
@@ -662,7 +654,7 @@ namespace RalneLio
       bufferOut.AddRange(BitConverter.GetBytes(iforceoffset));
 
       BitVector32 bv = new BitVector32(0);
-      bv[bfOrder] = 10;
+      bv[bfOrder] = (int)SubOrderTMS.GETFBRIDGE;
       bufferOut.AddRange(BitConverter.GetBytes(bv.Data));
 
       // Tam total 128
@@ -686,7 +678,7 @@ namespace RalneLio
       bufferOut.AddRange(BitConverter.GetBytes(iforceoffset));
 
       BitVector32 bv = new BitVector32(0);
-      bv[bfOrder] = 9;
+      bv[bfOrder] = (int)SubOrderTMS.GETMANUALV;
       bufferOut.AddRange(BitConverter.GetBytes(bv.Data));
 
       // Tam total 128
@@ -710,16 +702,16 @@ namespace RalneLio
       bufferOut.AddRange(BitConverter.GetBytes(iforceoffset));
 
       BitVector32 bv = new BitVector32(0);
-      bv[bfOrder] = 13;
+      bv[bfOrder] = (int)SubOrderTMS.SETMANUALV;
       bufferOut.AddRange(BitConverter.GetBytes(bv.Data));
 
       // The two speeds use the same conversion as the test speed. The frame contains the lower
       // speed first, then the upper one.
       int ivmin = ConvertVToTMS(dVmin);
-      bufferOut.AddRange(BitConverter.GetBytes((int)ivmin));
+      bufferOut.AddRange(BitConverter.GetBytes(ivmin));
 
       int ivmax = ConvertVToTMS(dVmax);
-      bufferOut.AddRange(BitConverter.GetBytes((int)ivmax));
+      bufferOut.AddRange(BitConverter.GetBytes(ivmax));
       // Tam total 128
       bufferOut.AddRange(new byte[BUFFERMAX - bufferOut.Count]);
     }
@@ -739,7 +731,7 @@ namespace RalneLio
       bufferOut.AddRange(BitConverter.GetBytes(iforceoffset));
 
       BitVector32 bv = new BitVector32(0);
-      bv[bfOrder] = 15;
+      bv[bfOrder] = (int)SubOrderTMS.GETCOEFF;
       bufferOut.AddRange(BitConverter.GetBytes(bv.Data));
 
       // Sensor index sent to the controller: 0..3 for the four listed sensors, and 8 for any other
@@ -783,26 +775,26 @@ namespace RalneLio
       bufferOut.AddRange(BitConverter.GetBytes(iforceoffset));
 
       BitVector32 bv = new BitVector32(0);
-      bv[bfOrder] = 14;
+      bv[bfOrder] = (int)SubOrderTMS.SETCOEFF;
       bufferOut.AddRange(BitConverter.GetBytes(bv.Data));
 
       float farray = (float)A[0];
       bufferOut.AddRange(BitConverter.GetBytes(farray));
-      float iarray = (int)B[0];
+      float iarray = B[0];
       bufferOut.AddRange(BitConverter.GetBytes(iarray));
 
       farray = (float)A[1];
       bufferOut.AddRange(BitConverter.GetBytes(farray));
-      iarray = (int)B[1];
+      iarray = B[1];
       bufferOut.AddRange(BitConverter.GetBytes(iarray));
 
       farray = (float)A[2];
       bufferOut.AddRange(BitConverter.GetBytes(farray));
-      iarray = (int)B[2];
+      iarray = B[2];
       bufferOut.AddRange(BitConverter.GetBytes(iarray));
       farray = (float)A[3];
       bufferOut.AddRange(BitConverter.GetBytes(farray));
-      iarray = (int)B[3];
+      iarray = B[3];
       bufferOut.AddRange(BitConverter.GetBytes(iarray));
 
       // Tam total 128
@@ -827,7 +819,7 @@ namespace RalneLio
       bufferOut.AddRange(BitConverter.GetBytes(iforceoffset));
 
       BitVector32 bv = new BitVector32(0);
-      bv[bfOrder] = 11;
+      bv[bfOrder] = (int)SubOrderTMS.CALIBMODE;
       bufferOut.AddRange(BitConverter.GetBytes(bv.Data));
 
       // Tam total 128
@@ -852,7 +844,7 @@ namespace RalneLio
       bufferOut.AddRange(BitConverter.GetBytes(iforceoffset));
 
       BitVector32 bv = new BitVector32(0);
-      bv[bfOrder] = 12;
+      bv[bfOrder] = (int)SubOrderTMS.MEASUREMODE;
       bufferOut.AddRange(BitConverter.GetBytes(bv.Data));
 
       // Tam total 128
