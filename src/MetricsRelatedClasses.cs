@@ -191,9 +191,9 @@ namespace RalneLio
 			set{
 			  if(Min != value){
 				  // Notifies only when the over-limit state flips, not on every bound change.
-				  bool flag = IsOverLimit;
+				  bool wasOverLimit = IsOverLimit;
 				  min = value;
-				  if(flag!=IsOverLimit)
+				  if(wasOverLimit!=IsOverLimit)
 					NotifyPropertyChanged(this, "IsOverLimit");
 			  }
 			}
@@ -204,9 +204,9 @@ namespace RalneLio
 			get{return max;}
 			set{
 			  if(Max != value){
-				  bool flag = IsOverLimit;
+				  bool wasOverLimit = IsOverLimit;
 				  max = value;
-				  if(flag!=IsOverLimit)
+				  if(wasOverLimit!=IsOverLimit)
 					NotifyPropertyChanged(this, "IsOverLimit");
 			  }
 			}
@@ -222,9 +222,9 @@ namespace RalneLio
 			set{
 			  if(isLimitedActive != value)
 			  {
-				  bool flag = IsOverLimit;
+				  bool wasOverLimit = IsOverLimit;
 				  isLimitedActive = value;
-				  if(flag!=IsOverLimit)
+				  if(wasOverLimit!=IsOverLimit)
 					NotifyPropertyChanged(this, "IsOverLimit");
 			  }
 			}
@@ -234,10 +234,10 @@ namespace RalneLio
 			get{return isActive;}
 			set{
 			  if(isActive != value){
-				  bool flag = IsOverLimit;
+				  bool wasOverLimit = IsOverLimit;
 				  isActive = value;
 				  NotifyPropertyChanged(this, "IsActive");
-				  if(flag!=IsOverLimit)
+				  if(wasOverLimit!=IsOverLimit)
 					NotifyPropertyChanged(this, "IsOverLimit");
 			  }
 			}
@@ -247,11 +247,11 @@ namespace RalneLio
 			get{return siValue;}
 			protected set{
 			  if(siValue != value){
-				  bool flag = IsOverLimit;
+				  bool wasOverLimit = IsOverLimit;
 				  siValue = value;
 				  // SIValue is announced only while active; IsOverLimit is announced either way.
 				  if(IsActive){ NotifyPropertyChanged(this, "SIValue"); }
-				  if(flag!=IsOverLimit)
+				  if(wasOverLimit!=IsOverLimit)
 					NotifyPropertyChanged(this, "IsOverLimit");
 			  }
 			}

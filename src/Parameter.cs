@@ -22,8 +22,7 @@ namespace RalneLio
 
     public object Clone()
     {
-      Parameter ret = new Parameter(Name, Value);
-      return ret;
+      return new Parameter(Name, Value);
     }
 
 

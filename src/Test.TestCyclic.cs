@@ -144,7 +144,7 @@ namespace RalneLio
             Tremove.AddUnit("min", 60);
             Threshold.AddUnit("N", 1);
             Threshold.AddUnit("kN", 1000);
-            Threshold.SetErrorMessages("Siła zbyt niska", "Siła zbyt wysoka"); ;
+            Threshold.SetErrorMessages("Siła zbyt niska", "Siła zbyt wysoka");
             Threshold.ActivateLimit(0, 100000);
             Validate();
         }
@@ -201,7 +201,7 @@ namespace RalneLio
                     // or above Remove, and Remove at or below Load.
                     Load.ActivateLimit(Remove.SIValue, 100000);
                     Remove.ActivateLimit(0, Load.SIValue);
-                    Vload.AddUnit("N/s", 1); ;
+                    Vload.AddUnit("N/s", 1);
                     Vload.AddUnit("kN/s", BaseDA.TEN_3);
                     // Per-minute rates are the per-second factors divided by 60: 1/60 ≈ 0.016667
                     // for N/min and 1000/60 ≈ 16.667 for kN/min.
@@ -228,7 +228,7 @@ namespace RalneLio
                     // at or below Load.
                     Load.ActivateLimit(Remove.SIValue, 1.5);
                     Remove.ActivateLimit(0, Load.SIValue);
-                    Vload.AddUnit("mm/s", 0.001); ;
+                    Vload.AddUnit("mm/s", 0.001);
                     // mm/min is 0.001/60 m/s. The cap of 0.01 m/s equals 10 mm/s, or 600 mm/min.
                     Vload.AddUnit("mm/min", 1.6666666666666667E-05);
                     Vload.AddUnit("cm/s", 0.01);
