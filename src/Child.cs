@@ -580,7 +580,8 @@ namespace RalneLio
 
         /// <summary>
         /// Appends only the points the tables gained since the last call. PPList must be empty or
-        /// hold exactly the first Count entries of the currently selected tables. The fallbacks match ChangeChartType.
+        /// hold exactly the first Count entries of the currently selected tables. The fallbacks
+        /// match ChangeChartType.
         /// </summary>
         public void ChangeData()
         {
